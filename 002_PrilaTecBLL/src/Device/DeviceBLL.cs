@@ -1,5 +1,4 @@
 using System;
-using PrilaTec.Models.Device;
 
 namespace PrilaTec.BLL.Device
 {

@@ -84,8 +84,8 @@ namespace PrilaTec.DAL.Device
             SQLiteParameter[] paramsFramework2 =
             {
                 new SQLiteParameter("@framework",framework) {DbType = System.Data.DbType.String},
-                new SQLiteParameter("@updateTime",DateTime.MinValue) {DbType = System.Data.DbType.String},
-                new SQLiteParameter("@remark",remark) {DbType = System.Data.DbType.DateTime},
+                new SQLiteParameter("@updateTime",DateTime.MinValue) {DbType = System.Data.DbType.DateTime},
+                new SQLiteParameter("@remark",remark) {DbType = System.Data.DbType.String},
             };
             ArrayList paramsList = new ArrayList { paramsFramework1, paramsFramework2 };
 

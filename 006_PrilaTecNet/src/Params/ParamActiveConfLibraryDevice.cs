@@ -9,11 +9,6 @@ namespace PrilaTec.Net.Params
     public class ParamActiveConfLibraryDevice : ParamBase
     {
         public string device_no { get; set; }
-        /// <summary>
-        /// This uid is declared again here. Post reads the uid inherited from ParamBase for the
-        /// form field.
-        /// </summary>
-        public string uid { get; set; }
         public string activeDay { get; set; }
         public ParamActiveConfLibraryDevice(string device_no, string uid,string activeDay)
         {

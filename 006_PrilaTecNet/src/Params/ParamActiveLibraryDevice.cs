@@ -9,7 +9,6 @@ namespace PrilaTec.Net.Params
     public class ParamActiveLibraryDevice : ParamBase
     {
         public string device_no { get; set; }
-        public string uid { get; set; }
 
         public ParamActiveLibraryDevice(string device_no, string uid)
         {

@@ -10,7 +10,6 @@ namespace PrilaTec.Net.Params
     [Serializable]
     public class ParamCreateScanQRCodePayPreOrder : ParamBase
     {
-        public string uid { get; set; }
         public string platformName { get; set; }
         public string resource { get; set; }
         public string version { get; set; }

@@ -18,6 +18,7 @@ namespace PrilaTec.Net.Params
         /// </summary>
         public ParamGetLibraryBooks(string uid, string domainCode, string bookCode)
         {
+            this.uid = uid;
             this.domainCode = domainCode;
             this.classify = bookCode;
             this.newOrHot = "new";

@@ -8,7 +8,6 @@ namespace PrilaTec.Net.Params
     [Serializable]
     public class ParamQueryClassList : ParamBase
     {
-        public string uid { get; set; }
 
         public ParamQueryClassList(string uid)
         {

@@ -8,7 +8,6 @@ namespace PrilaTec.Net.Params
     [Serializable]
     public class ParamQueryScheduleByClassAndDate : ParamBase
     {
-        public string uid { get; set; }
         public string classCode { get; set; }
         public string startDate { get; set; }
         public string endDate { get; set; }

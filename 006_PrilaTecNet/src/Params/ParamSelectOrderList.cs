@@ -8,7 +8,6 @@ namespace PrilaTec.Net.Params
     [Serializable]
     public class ParamSelectOrderList :ParamBase
     {
-        public string uid { get; set; }
         public int pageIndex { get; set; }
         public int pageSize { get; set; }
 

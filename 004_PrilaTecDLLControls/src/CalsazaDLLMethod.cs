@@ -36,8 +36,8 @@ namespace PrilaTec.DLLControls
         private extern static int CALSAZA_GetDiskLetters(StringBuilder str);
 
         /// <summary>
-        /// The caller passes a one-character buffer; the native side writes the serial into it as
-        /// returned.
+        /// The caller passes a buffer of 14 characters, the longest serial; the native side writes
+        /// the serial into it.
         /// </summary>
         [DllImport(UDISKDLL, CallingConvention = CallingConvention.StdCall)]
         private extern static bool CALSAZA_GetSerialNumber(char cDiskLetter, StringBuilder SN);
@@ -86,7 +86,7 @@ namespace PrilaTec.DLLControls
             try
             {
                 List<char> chars = new List<char>();
-                StringBuilder Buffer = new StringBuilder(1);
+                StringBuilder Buffer = new StringBuilder(26);
                 // The return value is the number of drive letters written, one character per
                 // drive.
                 int length = CALSAZA_GetDiskLetters(Buffer);
@@ -112,7 +112,7 @@ namespace PrilaTec.DLLControls
         {
             try
             {
-                StringBuilder SN = new StringBuilder(1);
+                StringBuilder SN = new StringBuilder(14);
                 CALSAZA_GetSerialNumber(disk, SN);
                 return SN.ToString();
             }

@@ -332,11 +332,7 @@ namespace PrilaTec.DAL.DB
                 //1.0.1
                 listSql.Add(SQL_UDISK_ADDCLASS);
                 listSql.Add(SQL_UDISK_ADDCOURSECLASS);
-                // The view names epl_books, which is renamed and rebuilt further down this batch;
-                // SQLite resolves views by table name when they are queried, so the view works
-                // again once the new epl_books exists.
                 listSql.Add(SQL_UDISK_UPDATEVIEW1);
-                listSql.Add(SQL_UDISK_UPDATEVIEW2);
 
                 //支持4.0.7以前数据库
                 listSql.Add(SQL_UDISK_ALTERCOLUMNTYPE1);
@@ -346,6 +342,8 @@ namespace PrilaTec.DAL.DB
                 listSql.Add(SQL_UDISK_ALTERCOLUMNTYPE2);
                 listSql.Add(SQL_UDISK_ALTERCOLUMNTYPE3);
                 listSql.Add(SQL_UDISK_ALTERCOLUMNTYPE4);
+                // The view names epl_books, so it is made once the rebuilt table stands.
+                listSql.Add(SQL_UDISK_UPDATEVIEW2);
                 string sql = string.Format(SQL_UDISK_ALTERCOLUMNTYPE5, StatusDictionary.UDISKRECENT);
                 // The remark is set to UDISKRECENT inside the same batch that changes the schema,
                 // and CheckIsRecentUDiskDB reads that value to decide whether the device is

@@ -2,7 +2,6 @@ using PrilaTec.BLL.Book;
 using PrilaTec.DLLControls;
 using PrilaTec.Models.Book;
 using PrilaTec.Net.Response;
-using PrilaTec.Table;
 using PrilaTec.Utility;
 using GalaSoft.MvvmLight.Messaging;
 using System;
@@ -341,13 +340,10 @@ namespace PrilaTec.ViewModel
             isFinished = false;
             if (!finishAllDownload) return;
             if (IsImportCancle()) return;
-            // Without a teacher package the downloaded "_eb.zip" is never turned into
-            // "<code>.zip", so the space check and write below work on whatever file of that name
-            // is in the cache.
             if (existTeach)//存在教师端模式，合并压缩包
             {
                 var coverPath = Path.Combine(CacheDir, book.bookCode + ".png");
-                var localCoverPath = LocalBook.GetLocalBookPath(book.bookCode, ".png");
+                var localCoverPath = Base.PathDictionary.SOURCEBOOKPATH(book.bookCode + ".png");
                 // The cover is copied into local storage only if none is there yet, so an existing
                 // local cover is kept.
                 if (!File.Exists(localCoverPath) && File.Exists(coverPath))
@@ -361,6 +357,11 @@ namespace PrilaTec.ViewModel
                 // Merges the book and teacher packages into "<code>.zip" in the cache, the name
                 // the space check and device write expect.
                 ZipHelper.CombineZip(bookPath.Replace("_eb.zip", ".zip"), tempPath, true, bookPath, teachPath, "", "Iphone1334\\");
+            }
+            else
+            {
+                // Without a teacher package the downloaded book becomes "<code>.zip" as it is.
+                File.Copy(Path.Combine(CacheDir, book.bookCode + "_eb.zip"), Path.Combine(CacheDir, book.bookCode + ".zip"), true);
             }
             DownloadRate = 94;
             if (IsImportCancle()) return;

@@ -2,10 +2,8 @@ namespace PrilaTec.ViewModel
 {
     using PrilaTec.Base;
     using PrilaTec.BLL.Book;
-    using PrilaTec.BLL.NewBook;
     using PrilaTec.DLLControls;
     using PrilaTec.Models.Book;
-    using PrilaTec.Models.Common;
     using PrilaTec.Net.Controller;
     using PrilaTec.Net.Params;
     using PrilaTec.Net.Response;
@@ -295,6 +293,7 @@ namespace PrilaTec.ViewModel
                         SendMsg(data.libraryBookInfo[0], MessengeTokens.StartDownloadBook);
                     }
                 }, null);
+                WaitImportBookCount--;
             }
             else
             {
@@ -313,8 +312,7 @@ namespace PrilaTec.ViewModel
                     }
                 }
 
-                // Counts down the figure shown in the progress tip. The missing-file branch above
-                // never decrements it, so a re-downloaded book leaves the count one too high.
+                // Counts down the figure shown in the progress tip.
                 WaitImportBookCount--;
                 // Checked after the current item was taken off the queue, so an empty queue means
                 // this was the last pending import; only then is the success tip shown and the

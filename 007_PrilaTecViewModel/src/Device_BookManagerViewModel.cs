@@ -1,7 +1,6 @@
 using PrilaTec.BLL.Book;
 using PrilaTec.DLLControls;
 using PrilaTec.Models.Book;
-using PrilaTec.Table;
 using GalaSoft.MvvmLight.Messaging;
 using System.Collections.Generic;
 using System.Linq;

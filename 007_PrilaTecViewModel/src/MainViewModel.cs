@@ -1,6 +1,5 @@
 using PrilaTec.Base;
 using PrilaTec.BLL.DB;
-using PrilaTec.BLL.DB.DiskUser;
 using PrilaTec.BLL.Device;
 using PrilaTec.DLLControls;
 using PrilaTec.Models.Disk;
@@ -190,7 +189,7 @@ namespace PrilaTec.ViewModel
         delegate void DealCalsazaDisk(CalsazaDisk disk);
         public void CalsazaDiskCallBack(CalsazaDisk disk)
         {
-            if (CalsazaLicence.CheckActiveState(disk.Disk, disk.SN) == CalsazaLicence.ActivateEnum.Active)
+            if (CalsazaLicence.CheckActiveState(disk.Disk, disk.SN) == CalsazaLicence.ActivateEnum.未激活)
             {
                 ShowMessageConfirm("有1台设备未激活，是否激活设备？", (bool isOk) =>
                 {
@@ -224,7 +223,7 @@ namespace PrilaTec.ViewModel
         {
             if (!StatusDictionary.UPDATELOACK)
             {
-                if (e.Status == ListeningStatus.Plugin)
+                if (e.Status == ListeningStatus.NEW)
                 {
                     if (e.CurrDisk.Count > 0)
                     {
@@ -245,7 +244,7 @@ namespace PrilaTec.ViewModel
                     }
                 }
 
-                if (e.Status == ListeningStatus.Unplug)
+                if (e.Status == ListeningStatus.REMOVE)
                 {
                     if (CurrCalsazaDisk != null)
                     {
@@ -302,7 +301,7 @@ namespace PrilaTec.ViewModel
         void _ActivateDevice(ResponseDevice data )
         {
             CalsazaLicence.ActivateEnum state = CalsazaLicence.ActivateDevice(data.createTime, data.expireTime, data.deviceNo, null);
-            if (state == CalsazaLicence.ActivateEnum.Actived)
+            if (state == CalsazaLicence.ActivateEnum.已激活)
             {
                 bool dis = DeviceBLL.ActiveUDisk(data.deviceNo, 1, Convert.ToDateTime(data.createTime), Convert.ToDateTime(data.expireTime), data.maxDownloadNum);
                 if (dis)

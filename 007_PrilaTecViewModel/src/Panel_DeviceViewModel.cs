@@ -3,16 +3,12 @@ using System.Windows;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;
 using PrilaTec.Models;
-using PrilaTec.BLL.MenuModule;
 using PrilaTec.Net;
 using PrilaTec.Base;
-using PrilaTec.Models.Controler;
 using PrilaTec.Utility;
 
 using System.Security.Policy;
 using PrilaTec.Net.Response;
-using PrilaTec.Net.Common;
-using PrilaTec.BLL.BookModule;
 
 
 namespace PrilaTec.ViewModel

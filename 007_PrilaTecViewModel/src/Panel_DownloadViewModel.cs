@@ -4,10 +4,8 @@ using System.Windows;
 using GalaSoft.MvvmLight.CommandWpf;
 using GalaSoft.MvvmLight.Messaging;
 using PrilaTec.Net;
-using PrilaTec.Net.Common;
 using PrilaTec.Net.Response;
 using PrilaTec.Models;
-using PrilaTec.Models.Controler;
 using PrilaTec.Utility;
 
 namespace PrilaTec.ViewModel

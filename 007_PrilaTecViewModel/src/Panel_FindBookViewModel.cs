@@ -4,8 +4,6 @@ using System.Windows;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;
 using PrilaTec.Models;
-using PrilaTec.BLL.BookModule;
-using PrilaTec.Models.Controler;
 using PrilaTec.Utility;
 using PrilaTec.BLL;
 using PrilaTec.Base;

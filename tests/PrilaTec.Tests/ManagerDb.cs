@@ -16,6 +16,10 @@ namespace PrilaTec.Tests
         {
             Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
             File.Delete(PathDictionary.DBNAME());
+            foreach (string dir in new[] { "Book", "temp" })
+            {
+                if (Directory.Exists(dir)) Directory.Delete(dir, true);
+            }
             if (!DBInitBLL.InitManagerDB(Script)) throw new InvalidOperationException("manager database not made");
         }
     }

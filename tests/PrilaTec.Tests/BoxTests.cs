@@ -24,8 +24,10 @@ namespace PrilaTec.Tests
             var listen = new CalsazaDiskListen();
             listen.CalsazaDiskEventHandlerCB += (sender, e) =>
             {
-                var disk = e.Status == ListeningStatus.NEW ? e.NewDisk[0] : e.RemoveDisk[0];
-                seen.Add((e.Status, disk.SN, disk.Disk));
+                foreach (var disk in e.Status == ListeningStatus.NEW ? e.NewDisk : e.RemoveDisk)
+                {
+                    seen.Add((e.Status, disk.SN, disk.Disk));
+                }
             };
 
             listen.Start();

@@ -70,6 +70,7 @@ namespace PrilaTec.Tests
 
             Assert.True(DeviceBookBLL.DeleteDeviceBooks(SN, "C'1", "K1"));
             Assert.False(DeviceBookBLL.ExistDeviceBook(SN, "C'1"));
+            Assert.False(DeviceBookBLL.DeleteDeviceBooks(SN, "C'1"));
             Assert.Equal(0L, OnBox("select count(1) from epl_course_books"));
             Assert.Equal(new[] { "B1", "B2" }, DeviceBookBLL.FindAllDeviceBookIds(SN).OrderBy(id => id));
 

@@ -75,10 +75,12 @@ static int copy_file(const char *from, const char *to)
     return ok;
 }
 
-static int remove_tree(const char *path)
+/* Bytes under path; with remove, each file and folder is deleted once counted. */
+static long long walk(const char *path, int remove)
 {
     struct stat st;
     if (lstat(path, &st) != 0) return 0;
+    long long total = S_ISDIR(st.st_mode) ? 0 : st.st_size;
     if (S_ISDIR(st.st_mode))
     {
         DIR *dir = opendir(path);
@@ -88,31 +90,24 @@ static int remove_tree(const char *path)
         {
             if (!strcmp(entry->d_name, ".") || !strcmp(entry->d_name, "..")) continue;
             snprintf(child, sizeof child, "%s/%s", path, entry->d_name);
-            remove_tree(child);
+            total += walk(child, remove);
         }
         if (dir) closedir(dir);
-        return rmdir(path) == 0;
+        if (remove) rmdir(path);
     }
-    return unlink(path) == 0;
+    else if (remove)
+    {
+        unlink(path);
+    }
+    return total;
 }
 
-static long long tree_size(const char *path)
+static int remove_tree(const char *path)
 {
     struct stat st;
     if (lstat(path, &st) != 0) return 0;
-    if (!S_ISDIR(st.st_mode)) return st.st_size;
-    long long total = 0;
-    DIR *dir = opendir(path);
-    struct dirent *entry;
-    char child[4096];
-    while (dir && (entry = readdir(dir)) != NULL)
-    {
-        if (!strcmp(entry->d_name, ".") || !strcmp(entry->d_name, "..")) continue;
-        snprintf(child, sizeof child, "%s/%s", path, entry->d_name);
-        total += tree_size(child);
-    }
-    if (dir) closedir(dir);
-    return total;
+    walk(path, 1);
+    return lstat(path, &st) != 0;
 }
 
 static double capacity_mb(char letter)
@@ -228,7 +223,7 @@ long long CALSAZA_FSGetTotalFreeSize(char letter)
     char path[4096];
     if (!box_exists(letter)) return 0;
     box_path(path, sizeof path, letter, "hidden", "");
-    long long free = (long long)(capacity_mb(letter) * 1024 * 1024) - tree_size(path);
+    long long free = (long long)(capacity_mb(letter) * 1024 * 1024) - walk(path, 0);
     return free > 0 ? free : 0;
 }
 

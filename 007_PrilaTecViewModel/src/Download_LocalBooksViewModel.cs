@@ -2,8 +2,6 @@ using GalaSoft.MvvmLight.Messaging;
 using PrilaTec.Base;
 using PrilaTec.BLL.Book;
 using PrilaTec.Models.Book;
-using PrilaTec.Net.Controller;
-using PrilaTec.Net.Params;
 using PrilaTec.Net.Response;
 using PrilaTec.Utility;
 using PrilaTec.ViewModel.Common;
@@ -91,15 +89,7 @@ namespace PrilaTec.ViewModel
         /// </summary>
         public void CreateHeaders()
         {
-            FindBookController.Instence.SelectSubDomainClass(new ParamSelectSubDomainClass("0"), (list) =>
-            {
-                Headers.Clear();
-                foreach (var header in list ?? new List<ResponseSelectSubDomainClass>())
-                {
-                    Headers.Add(header);
-                }
-                SelectedDefaultDomain();
-            }, (msg) => ShowMessageTip(msg, null, "信息提示"));
+            FindBook_ListViewModel.LoadHeaders(Headers, SelectedDefaultDomain, (msg) => ShowMessageTip(msg, null, "信息提示"));
         }
 
         public void SelectedDefaultDomain()

@@ -1,6 +1,7 @@
 using PrilaTec.Net.Controller;
 using PrilaTec.Net.Params;
 using PrilaTec.Net.Response;
+using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
@@ -77,19 +78,27 @@ namespace PrilaTec.ViewModel
         public ActionCommand<ResponseBook> DownloadCmd { get; set; }
 
         /// <summary>
-        /// Asks the server for the level-1 domains (parent code "0") and selects the first.
+        /// Fills headers with the server's level-1 domains (parent code "0"), then calls loaded.
         /// </summary>
-        public void CreateHeaders()
+        public static void LoadHeaders(ObservableCollection<ResponseSelectSubDomainClass> headers, Action loaded, Action<string> error)
         {
             FindBookController.Instence.SelectSubDomainClass(new ParamSelectSubDomainClass("0"), (list) =>
             {
-                Headers.Clear();
+                headers.Clear();
                 foreach (var header in list ?? new List<ResponseSelectSubDomainClass>())
                 {
-                    Headers.Add(header);
+                    headers.Add(header);
                 }
-                SelectedDefaultDomain();
-            }, (msg) => ShowMessageTip(msg, null, "信息提示"));
+                loaded();
+            }, error);
+        }
+
+        /// <summary>
+        /// Loads the headers and selects the first.
+        /// </summary>
+        public void CreateHeaders()
+        {
+            LoadHeaders(Headers, SelectedDefaultDomain, (msg) => ShowMessageTip(msg, null, "信息提示"));
         }
 
         public void SelectedDefaultDomain()

@@ -8,7 +8,6 @@ namespace PrilaTec.Net.Params
     [Serializable]
     public class ParamQueryClassList : ParamBase
     {
-
         public ParamQueryClassList(string uid)
         {
             this.uid = uid;

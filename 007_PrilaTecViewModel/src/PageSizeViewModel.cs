@@ -8,7 +8,6 @@ namespace PrilaTec.ViewModel
     /// </summary>
     public class PageSizeViewModel : CalsazaViewModelBase
     {
-        private int _pageSize;
         private int _totalCount;
         private int _pageIndex;
         private readonly Action<int> pageChanged;
@@ -16,7 +15,7 @@ namespace PrilaTec.ViewModel
         /// <param name="pageButtonCount">page buttons the view may show beside the current page</param>
         public PageSizeViewModel(int pageSize, int totalCount, int pageIndex, Action<int> pageChanged, int pageButtonCount)
         {
-            _pageSize = pageSize;
+            PageSize = pageSize;
             _totalCount = totalCount;
             _pageIndex = pageIndex;
             this.pageChanged = pageChanged;
@@ -32,16 +31,7 @@ namespace PrilaTec.ViewModel
             get { return 1; }
         }
 
-        public int PageSize
-        {
-            get { return _pageSize; }
-            set
-            {
-                _pageSize = value;
-                RaisePropertyChanged(() => PageSize);
-                RaisePropertyChanged(() => PageCount);
-            }
-        }
+        public int PageSize { get; private set; }
 
         public int TotalCount
         {

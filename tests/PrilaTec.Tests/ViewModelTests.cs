@@ -20,13 +20,6 @@ namespace PrilaTec.Tests
     {
         private const string SN = "SN00000000003";
 
-        private static void Connect(char letter)
-        {
-            Boxes.Fresh();
-            Boxes.Plug(letter, SN);
-            new Device_InfoViewModel().SetDeviceInfo(new ResponseDevice { deviceNo = SN, deviceAlias = "Box" });
-        }
-
         private static string[] Entries(string zip)
         {
             using (var archive = new ZipArchive(File.OpenRead(zip), ZipArchiveMode.Read))
@@ -110,7 +103,8 @@ namespace PrilaTec.Tests
         [Fact]
         public void ImportWritesLocalBooksToTheBoxAndClearEmptiesIt()
         {
-            Connect('L');
+            Boxes.Fresh();
+            Boxes.Plug('L', SN);
             var ui = new Ui();
             var download = new Panel_DownloadViewModel();
             new Device_InfoViewModel().SetDeviceInfo(new ResponseDevice { deviceNo = SN });
@@ -138,7 +132,8 @@ namespace PrilaTec.Tests
         [Fact]
         public void CourseImportWritesTheScheduleBooksWithAndWithoutTeacherPackage()
         {
-            Connect('M');
+            Boxes.Fresh();
+            Boxes.Plug('M', SN);
             var ui = new Ui();
             var course = new Panel_CourseViewModel();
             new Device_InfoViewModel().SetDeviceInfo(new ResponseDevice { deviceNo = SN });

@@ -181,7 +181,7 @@ namespace PrilaTec.ViewModel
             bool isAllFinished = false;
 
             // With no cover, book or teacher url there is nothing to wait for; without this return
-            // WaitOne would block forever.
+            // the wait would block forever.
             if (finishCover & finishBook & finishTeach) return;//如果全部已经下载,直接结束
             // Each completed handler checks the three flags together, and only the handler that
             // sees all of them done sets this event to release the queue.
@@ -217,8 +217,7 @@ namespace PrilaTec.ViewModel
                 {
                     wc.DownloadFileCompleted += (sender, e) =>
                     {
-                        // On cancel the event is not set, so this wait depends on the cancel path
-                        // to finish the book.
+                        // On cancel the event is not set; the wait below ends on the cancel token.
                         if (IsImportCancle())
                         {
                             wc.CancelAsync();
@@ -324,7 +323,7 @@ namespace PrilaTec.ViewModel
                     wc.DownloadFileAsync(new Uri(book.teachModelURL), teachLocalPath);
                 }
             }
-            _autoResetEvent.WaitOne();
+            WaitHandle.WaitAny(new WaitHandle[] { _autoResetEvent, TokenSource.Token.WaitHandle });
             _autoResetEvent.Dispose();
             _autoResetEvent = null;
 

@@ -161,6 +161,31 @@ namespace PrilaTec.Tests
         }
 
         [Fact]
+        public void CourseImportWithNoRoomTipsAndTheNextImportStillLands()
+        {
+            Boxes.Fresh();
+            Boxes.Plug('N', SN, capacityMb: 1);
+            var ui = new Ui();
+            var course = new Panel_CourseViewModel();
+            new Device_InfoViewModel().SetDeviceInfo(new ResponseDevice { deviceNo = SN });
+            using (var server = new FileServer())
+            {
+                server.Files["BIG.zip"] = new byte[1536 * 1024];
+                server.Files["S1.zip"] = FileServer.Zip("s1.html");
+                course.CurrentClass = new ResponseQueryClassList { classCode = "K1", className = "Class one" };
+                course.CourseBooks.Add(new Course_BookViewModel(new ResponseScheduleBook { bookCode = "BIG", bookName = "Big", bookUrl = server.Url + "BIG.zip", scheduleTime = "2024-03-05 10:00:00", gradeCode = "G1" }));
+                course.ImportCurrentBooksCmd.Execute(null);
+                Ui.Until(() => ui.Saw("设备空间不足,无法写入书籍.") && !course.ImportVM.IsImporting, "no room");
+
+                course.CourseBooks.Clear();
+                course.CourseBooks.Add(new Course_BookViewModel(new ResponseScheduleBook { bookCode = "S1", bookName = "Small", bookUrl = server.Url + "S1.zip", scheduleTime = "2024-03-06 10:00:00", gradeCode = "G1" }));
+                course.ImportCurrentBooksCmd.Execute(null);
+                Ui.Until(() => File.Exists(Boxes.Hidden('N', "Book/S1.zip")) && !course.ImportVM.IsImporting, "next import");
+            }
+            Assert.Equal(new[] { "S1" }, DeviceBookBLL.FindAllDeviceBookIds(SN));
+        }
+
+        [Fact]
         public void LoginPanelAsksForNameAndPasswordAndClearLoginTurnsAutoLoginOff()
         {
             ManagerDb.Fresh();

@@ -243,21 +243,24 @@ namespace PrilaTec.ViewModel
         }
         void GetDeviceBooks(string sncode, int index)
         {
-            // Loads on a worker thread and refills the shared Books list in place. An overlapping
-            // reload may interleave Clear and Add, since there is no lock.
+            // Loads on a worker thread and refills the shared Books list in place, under a lock
+            // so that overlapping reloads do not interleave Clear and Add.
             Task.Factory.StartNew(() =>
             {
                 var books = DeviceBookBLL.SelectDeviceBooks(sncode, string.Empty);
                 PageSizeVM.TotalCount = books.Count;
-                Books.Clear();
-
-                foreach (var book in books)
+                lock (Books)
                 {
-                    Books.Add(new Download_DeviceBookViewModel(this, book));
-                }
-                BookCount = Books.Count;
+                    Books.Clear();
 
-                GetCurrentDeviceBooks(index);
+                    foreach (var book in books)
+                    {
+                        Books.Add(new Download_DeviceBookViewModel(this, book));
+                    }
+                    BookCount = Books.Count;
+
+                    GetCurrentDeviceBooks(index);
+                }
             });
         }
         void GetCurrentDeviceBooks(int index)

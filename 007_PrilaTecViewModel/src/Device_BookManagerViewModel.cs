@@ -153,18 +153,21 @@ namespace PrilaTec.ViewModel
         }
         private void GetDeviceBooks(int index)
         {
-            // The query runs off the UI thread and rebuilds Books, which paging reads, while it
-            // runs.
+            // The query runs off the UI thread; the lock keeps overlapping reloads from
+            // rebuilding Books at the same time.
             Task.Factory.StartNew(() =>
             {
                 List<DeviceBook> bks = DeviceBookBLL.SelectDeviceBooks(SNCode, Keyword);
                 this.PageSizeVM.TotalCount = bks.Count;
-                Books.Clear();
-                foreach (DeviceBook bk in bks)
+                lock (Books)
                 {
-                    Books.Add(new BookManager_DeviceBookViewModel(this, bk));
+                    Books.Clear();
+                    foreach (DeviceBook bk in bks)
+                    {
+                        Books.Add(new BookManager_DeviceBookViewModel(this, bk));
+                    }
+                    this.GetCurrentDeviceBooks(index);
                 }
-                this.GetCurrentDeviceBooks(index);
             });
         }
         private void GetCurrentDeviceBooks(int index)

@@ -1,6 +1,7 @@
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
+using System.Threading;
 using PrilaTec.Base;
 using PrilaTec.BLL.Book;
 using PrilaTec.BLL.Login;
@@ -49,8 +50,26 @@ namespace PrilaTec.Tests
             }
             manager.GetDeviceBooksCmd.Execute(null);
             Ui.Until(() => manager.PageSizeVM.TotalCount == 17 && manager.CurrentBooks?.Count() == 15, "first page");
-            manager.PageSizeVM.NextCmd.Execute(null);
-            Assert.Equal(new[] { "B02", "B01" }, manager.CurrentBooks.Select(b => b.SourceBook.bookId));
+            int reloads = 0;
+            manager.PropertyChanged += (s, e) => { if (e.PropertyName == "CurrentBooks") Interlocked.Increment(ref reloads); };
+            download.DeviceBookVM.PropertyChanged += (s, e) => { if (e.PropertyName == "CurrentBooks") Interlocked.Increment(ref reloads); };
+            for (int round = 0; round < 10; round++)
+            {
+                // Three reloads at once, as a batch delete sends them; each must end on every
+                // book once.
+                Interlocked.Exchange(ref reloads, 0);
+                for (int i = 0; i < 3; i++)
+                {
+                    ui.Send(true, MessengeTokens.ChangeDeviceBookCount);
+                }
+                Ui.Until(() => reloads == 6, "overlapping reloads");
+                Assert.Equal(17, download.DeviceBookVM.BookCount);
+                download.DeviceBookVM.PageSizeVM.NextCmd.Execute(null);
+                download.DeviceBookVM.PageSizeVM.NextCmd.Execute(null);
+                Assert.Equal(5, download.DeviceBookVM.CurrentBooks.Count());
+                manager.PageSizeVM.NextCmd.Execute(null);
+                Assert.Equal(new[] { "B02", "B01" }, manager.CurrentBooks.Select(b => b.SourceBook.bookId));
+            }
 
             manager.Keyword = "pear";
             manager.GetDeviceBooksCmd.Execute(null);

@@ -193,7 +193,7 @@ namespace PrilaTec.ViewModel
             {
                 ShowMessageConfirm("有1台设备未激活，是否激活设备？", (bool isOk) =>
                 {
-                    if (isOk)
+                    if (isOk && MainViewModel.UserInfo != null)
                     {
                         CurrCalsazaDisk = disk;
                         ActiveDevice(CurrCalsazaDisk, MainViewModel.UserInfo.Uid);

@@ -4,6 +4,7 @@ using PrilaTec.ViewModel;
 using System;
 using System.ComponentModel;
 using System.Diagnostics;
+using System.IO;
 using System.Windows;
 using System.Windows.Interop;
 
@@ -30,7 +31,11 @@ namespace PrilaTec
             PasswordInput.Password = loginPanel.Login.Password ?? string.Empty;
 
             Messenger.Default.Register<bool>(this, MessengeTokens.ShutDownApplication, (isShutDown) => Dispatcher.Invoke(() => ShutDown(isShutDown)));
-            Messenger.Default.Register<string>(this, MessengeTokens.ShowPDFWindow, (path) => Process.Start(path));
+            Messenger.Default.Register<string>(this, MessengeTokens.ShowPDFWindow, (path) =>
+            {
+                // A failed help download leaves no file to open.
+                if (File.Exists(path)) Process.Start(path);
+            });
         }
 
         protected override void OnSourceInitialized(EventArgs e)

@@ -190,6 +190,7 @@ namespace PrilaTec.ViewModel
 
         private void QueryClassListSuccess(List<ResponseQueryClassList> list)
         {
+            Classes.Clear();
             if(list != null && list.Count > 0)
             {
                 foreach (var item in list)

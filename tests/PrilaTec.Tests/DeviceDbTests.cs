@@ -1,4 +1,5 @@
 using System;
+using System.Data.SQLite;
 using System.Linq;
 using PrilaTec.Base;
 using PrilaTec.BLL.Book;
@@ -24,9 +25,9 @@ namespace PrilaTec.Tests
             return new LocalBook { bookId = id, bookName = name, bookSize = 10, bookAge = 3, cateId = 2, domainClassCode = "08", hasTeachModel = true };
         }
 
-        private static object OnBox(string sql)
+        private static object OnBox(string sql, params SQLiteParameter[] parameters)
         {
-            return new SQLiteHelper(Boxes.Hidden('J', "pelrazo.db")).ExecuteScalar(sql, null);
+            return new SQLiteHelper(Boxes.Hidden('J', "pelrazo.db")).ExecuteScalar(sql, parameters);
         }
 
         [Fact]
@@ -60,8 +61,8 @@ namespace PrilaTec.Tests
             Assert.Equal(new[] { "C'1", "B2", "B1" }, DeviceBookBLL.SelectDeviceBooks(SN, "").Select(b => b.bookId));
             Assert.Equal("apple again", Assert.Single(DeviceBookBLL.SelectDeviceBooks(SN, "app")).bookName);
             Assert.True(DeviceBookBLL.SelectDeviceBooks(SN, "course")[0].hasTeachModel);
-            Assert.Equal("Class one", OnBox("select className from epl_class where classCode = 'K1'"));
-            Assert.Equal(TimeHelper.GetTimeStamp(new DateTime(2024, 3, 5, 10, 0, 0)), OnBox("select cast(time as text) from epl_course_books where bookId = 'C''1'"));
+            Assert.Equal("Class one", OnBox("select className from epl_class where classCode = @classCode", new SQLiteParameter("@classCode", "K1")));
+            Assert.Equal(TimeHelper.GetTimeStamp(new DateTime(2024, 3, 5, 10, 0, 0)), OnBox("select cast(time as text) from epl_course_books where bookId = @bookId", new SQLiteParameter("@bookId", "C'1")));
             Assert.True(DeviceBookBLL.ExistDeviceBook(SN, "C'1"));
             Assert.Equal(new[] { "B1", "C'1" }, DeviceBookBLL.FindExistDeviceBooks(SN, new[] { "B1", "C'1", "none" }).OrderBy(id => id));
 
@@ -100,7 +101,7 @@ namespace PrilaTec.Tests
             Assert.Equal("3Q", DeviceBLL.GetDeviceIdFromUDisk(SN));
 
             Assert.True(DBInitBLL.AlterMDDB(SN));
-            Assert.Equal("食育", OnBox("select domain_name from epl_domain_class where domain_code = '08'"));
+            Assert.Equal("食育", OnBox("select domain_name from epl_domain_class where domain_code = @domainCode", new SQLiteParameter("@domainCode", "08")));
             Assert.True(DBInitBLL.UpdateMDToLock(SN, "1"));
             Assert.Equal("1", DeviceBLL.GetIsAutoLockFromUDisk(SN));
             Assert.True(DBInitBLL.UnLockQLToRecToUDisk(SN));

@@ -1,3 +1,4 @@
+using System.Data.SQLite;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
@@ -175,8 +176,8 @@ namespace PrilaTec.Tests
             Assert.Equal(new byte[] { 2 }, File.ReadAllBytes(Boxes.Hidden('M', "Book/C2.png")));
             Assert.Equal(new[] { "C1", "C2" }, DeviceBookBLL.FindAllDeviceBookIds(SN).OrderBy(id => id));
             var box = new SQLiteHelper(Boxes.Hidden('M', "pelrazo.db"));
-            Assert.Equal("Class one", box.ExecuteScalar("select className from epl_class where classCode = 'K1'", null));
-            Assert.Equal(2L, box.ExecuteScalar("select count(1) from epl_course_books where classCode = 'K1'", null));
+            Assert.Equal("Class one", box.ExecuteScalar("select className from epl_class where classCode = @classCode", new[] { new SQLiteParameter("@classCode", "K1") }));
+            Assert.Equal(2L, box.ExecuteScalar("select count(1) from epl_course_books where classCode = @classCode", new[] { new SQLiteParameter("@classCode", "K1") }));
         }
 
         [Fact]

@@ -52,8 +52,9 @@ namespace PrilaTec.Tests
             manager.GetDeviceBooksCmd.Execute(null);
             Ui.Until(() => manager.PageSizeVM.TotalCount == 17 && manager.CurrentBooks?.Count() == 15, "first page");
             int reloads = 0;
-            manager.PropertyChanged += (s, e) => { if (e.PropertyName == "CurrentBooks") Interlocked.Increment(ref reloads); };
-            download.DeviceBookVM.PropertyChanged += (s, e) => { if (e.PropertyName == "CurrentBooks") Interlocked.Increment(ref reloads); };
+            System.ComponentModel.PropertyChangedEventHandler reloaded = (s, e) => { if (e.PropertyName == "CurrentBooks") Interlocked.Increment(ref reloads); };
+            manager.PropertyChanged += reloaded;
+            download.DeviceBookVM.PropertyChanged += reloaded;
             for (int round = 0; round < 10; round++)
             {
                 // Three reloads at once, as a batch delete sends them; each must end on every

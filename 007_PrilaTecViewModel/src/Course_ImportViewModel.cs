@@ -114,8 +114,8 @@ namespace PrilaTec.ViewModel
         public ActionCommand CancleCmd { get; set; }
         CancellationTokenSource TokenSource { get; set; }
         /// <summary>
-        /// Cancelling clears the queue and resets the counters; downloads in flight notice the
-        /// token in their next event and stop there.
+        /// Cancelling clears the queue and resets the counters; downloads in flight are stopped
+        /// through the token.
         /// </summary>
         private void Cancle()
         {
@@ -139,9 +139,6 @@ namespace PrilaTec.ViewModel
         }
         public bool ImportBooks(IEnumerable<ResponseScheduleBook> books)
         {
-            // A fresh source is created on every call, even one that is refused below, so a cancel
-            // from the last batch never carries into this one.
-            TokenSource = new CancellationTokenSource();
             // Importing is refused while any book is still downloading, or while the device check
             // fails.
             if (CheckIsDownloading() || !CheckDeviceRight(true)) return false;
@@ -149,6 +146,9 @@ namespace PrilaTec.ViewModel
             {
                 return false;
             }
+            // A fresh source is created only for a batch that starts, so a cancel from the last
+            // batch never carries into this one, and a refused call keeps the running batch's.
+            TokenSource = new CancellationTokenSource();
             this.IsImporting = true;
             // TotalCount is compared with CurrentCount after each book to decide when the whole
             // batch is done.
@@ -212,13 +212,16 @@ namespace PrilaTec.ViewModel
                     LogHelper.WriteErrToFile("Course_ImportViewModel", "ImportBook", ex.StackTrace);
                 }
                 // The client is disposed as soon as the async download starts, while the transfer
-                // goes on and still raises its events.
+                // goes on and still raises its events. A cancel stops each client at once.
                 using (var wc = new NoKeepAlivesWebClient())
                 {
+                    TokenSource.Token.Register(wc.CancelAsync);
                     wc.DownloadFileCompleted += (sender, e) =>
                     {
-                        // On cancel the event is not set; the wait below ends on the cancel token.
-                        if (IsImportCancle())
+                        // On cancel the event is not set; the wait below ends on the cancel token. A
+                        // stopped client reports Cancelled, even when its event comes after the next
+                        // batch has replaced TokenSource.
+                        if (e.Cancelled || IsImportCancle())
                         {
                             wc.CancelAsync();
                             return;
@@ -245,6 +248,7 @@ namespace PrilaTec.ViewModel
                 }
                 using (var wc = new NoKeepAlivesWebClient())
                 {
+                    TokenSource.Token.Register(wc.CancelAsync);
                     wc.DownloadProgressChanged += (sender, e) =>
                     {
                         if (IsImportCancle())
@@ -266,7 +270,7 @@ namespace PrilaTec.ViewModel
                     };
                     wc.DownloadFileCompleted += (sender, e) =>
                     {
-                        if (IsImportCancle())
+                        if (e.Cancelled || IsImportCancle())
                         {
                             wc.CancelAsync();
                             return;
@@ -293,6 +297,7 @@ namespace PrilaTec.ViewModel
                 }
                 using (var wc = new NoKeepAlivesWebClient())
                 {
+                    TokenSource.Token.Register(wc.CancelAsync);
                     wc.DownloadProgressChanged += (sender, e) =>
                     {
                         if (IsImportCancle())
@@ -309,7 +314,7 @@ namespace PrilaTec.ViewModel
                     };
                     wc.DownloadFileCompleted += (sender, e) =>
                     {
-                        if (IsImportCancle())
+                        if (e.Cancelled || IsImportCancle())
                         {
                             wc.CancelAsync();
                             return;

@@ -66,6 +66,10 @@ namespace PrilaTec.Tests
         private readonly HttpListener listener = new HttpListener();
         public readonly Dictionary<string, byte[]> Files = new Dictionary<string, byte[]>();
         public readonly string Url;
+        /// <summary>The file whose answer waits until Release is set; Held and Answered tell how far it got.</summary>
+        public string HeldBack;
+        public readonly ManualResetEvent Release = new ManualResetEvent(false);
+        public volatile bool Held, Answered;
 
         public FileServer()
         {
@@ -90,17 +94,31 @@ namespace PrilaTec.Tests
             {
                 return;
             }
+            string name = context.Request.Url.AbsolutePath.TrimStart('/');
+            if (name == HeldBack)
+            {
+                Held = true;
+                Release.WaitOne();
+            }
             byte[] data;
-            if (Files.TryGetValue(context.Request.Url.AbsolutePath.TrimStart('/'), out data))
+            try
             {
-                context.Response.ContentLength64 = data.Length;
-                context.Response.OutputStream.Write(data, 0, data.Length);
+                if (Files.TryGetValue(name, out data))
+                {
+                    context.Response.ContentLength64 = data.Length;
+                    context.Response.OutputStream.Write(data, 0, data.Length);
+                }
+                else
+                {
+                    context.Response.StatusCode = 404;
+                }
+                context.Response.Close();
             }
-            else
+            catch (Exception)
             {
-                context.Response.StatusCode = 404;
+                // The client has gone, as a cancelled download does.
             }
-            context.Response.Close();
+            if (name == HeldBack) Answered = true;
         }
 
         public static byte[] Zip(string entryName)
@@ -118,6 +136,7 @@ namespace PrilaTec.Tests
 
         public void Dispose()
         {
+            Release.Set();
             listener.Close();
         }
     }

@@ -207,6 +207,39 @@ namespace PrilaTec.Tests
         }
 
         [Fact]
+        public void CourseImportCancelledAfterASecondClickStopsTheHeldBackBookAndTheNextImportLands()
+        {
+            Boxes.Fresh();
+            Boxes.Plug('P', SN);
+            var ui = new Ui();
+            var course = new Panel_CourseViewModel();
+            new Device_InfoViewModel().SetDeviceInfo(new ResponseDevice { deviceNo = SN });
+            using (var server = new FileServer())
+            {
+                server.Files["SLOW.zip"] = FileServer.Zip("slow.html");
+                server.Files["S2.zip"] = FileServer.Zip("s2.html");
+                server.HeldBack = "SLOW.zip";
+                course.CurrentClass = new ResponseQueryClassList { classCode = "K1", className = "Class one" };
+                course.CourseBooks.Add(new Course_BookViewModel(new ResponseScheduleBook { bookCode = "SLOW", bookName = "Slow", bookUrl = server.Url + "SLOW.zip", scheduleTime = "2024-03-05 10:00:00", gradeCode = "G1" }));
+                course.ImportCurrentBooksCmd.Execute(null);
+                Ui.Until(() => server.Held, "held back");
+                course.ImportCurrentBooksCmd.Execute(null);
+                course.ImportVM.CancleCmd.Execute(null);
+
+                course.CourseBooks.Clear();
+                course.CourseBooks.Add(new Course_BookViewModel(new ResponseScheduleBook { bookCode = "S2", bookName = "Small", bookUrl = server.Url + "S2.zip", scheduleTime = "2024-03-06 10:00:00", gradeCode = "G1" }));
+                course.ImportCurrentBooksCmd.Execute(null);
+                Ui.Until(() => File.Exists(Boxes.Hidden('P', "Book/S2.zip")) && !course.ImportVM.IsImporting, "next import");
+
+                server.Release.Set();
+                Ui.Until(() => server.Answered, "answer");
+                Thread.Sleep(1000);
+            }
+            Assert.False(File.Exists(Boxes.Hidden('P', "Book/SLOW.zip")));
+            Assert.Equal(new[] { "S2" }, DeviceBookBLL.FindAllDeviceBookIds(SN));
+        }
+
+        [Fact]
         public void LoginPanelAsksForNameAndPasswordAndClearLoginTurnsAutoLoginOff()
         {
             ManagerDb.Fresh();

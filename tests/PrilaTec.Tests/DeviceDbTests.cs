@@ -1,4 +1,5 @@
 using System;
+using System.Data;
 using System.Data.SQLite;
 using System.Linq;
 using PrilaTec.Base;
@@ -6,6 +7,7 @@ using PrilaTec.BLL.Book;
 using PrilaTec.BLL.DB;
 using PrilaTec.BLL.Device;
 using PrilaTec.DAL;
+using PrilaTec.DAL.Book;
 using PrilaTec.Models.Book;
 using PrilaTec.Net.Response;
 using PrilaTec.Utility;
@@ -36,13 +38,17 @@ namespace PrilaTec.Tests
             Boxes.Fresh();
             Boxes.Plug('J', SN);
             Assert.False(DBInitBLL.CheckIsRecentUDiskDB(SN));
+            var box = new SQLiteHelper(PathDictionary.DEVICEDBNAME(SN));
+            box.ExecuteNonQuery("alter table epl_books add readerVersion text", null);
+            box.ExecuteNonQuery("insert into epl_books (bookId, bookName, readerVersion) values (@bookId, @bookName, @readerVersion)", new[] { new SQLiteParameter("@bookId", "B0"), new SQLiteParameter("@bookName", "old"), new SQLiteParameter("@readerVersion", "2.1") });
 
             Assert.True(DBInitBLL.Update101ToRecToUDisk(SN));
+            Assert.Equal("2.1", OnBox("select readerVersion from epl_books where bookId = @bookId", new SQLiteParameter("@bookId", "B0")));
             Assert.True(DBInitBLL.CheckIsRecentUDiskDB(SN));
             Assert.Equal(StatusDictionary.UDISKRECENT, OnBox("select remark from epl_initialization"));
 
             Assert.True(DeviceBookBLL.AddDeviceBook(SN, Book("B1", "first")));
-            Assert.Equal("first", SQLiteInitialization.deviceSqliteHelper(SN).ExecuteScalar("select bookName from v_epl_books", null));
+            Assert.Equal("first", SQLiteInitialization.deviceSqliteHelper(SN).ExecuteScalar("select bookName from v_epl_books where bookId = @bookId", new[] { new SQLiteParameter("@bookId", "B1") }));
             Assert.Equal(1L, OnBox("select count(1) from epl_book_class"));
         }
 
@@ -64,6 +70,7 @@ namespace PrilaTec.Tests
             Assert.Equal("Class one", OnBox("select className from epl_class where classCode = @classCode", new SQLiteParameter("@classCode", "K1")));
             Assert.Equal(TimeHelper.GetTimeStamp(new DateTime(2024, 3, 5, 10, 0, 0)), OnBox("select cast(time as text) from epl_course_books where bookId = @bookId", new SQLiteParameter("@bookId", "C'1")));
             Assert.True(DeviceBookBLL.ExistDeviceBook(SN, "C'1"));
+            Assert.Equal(new object[] { "C'1" }, DeviceBookDAL.FindExistCourseBooks(SN, new[] { "B1", "C'1" }).Rows.Cast<DataRow>().Select(r => r[0]));
             Assert.Equal(new[] { "B1", "C'1" }, DeviceBookBLL.FindExistDeviceBooks(SN, new[] { "B1", "C'1", "none" }).OrderBy(id => id));
 
             Assert.True(DeviceBookBLL.DeviceBookToTop(SN, "B1"));

@@ -17,6 +17,8 @@ namespace PrilaTec.DAL.Book
 
         public static string SQL_DEVICE_BOOK_SELECTIDS = "select bookId from epl_books ;";
 
+        public static string SQL_DEVICE_COURSE_BOOK_SELECTEXISTIDS = "select distinct bookId from epl_course_books where bookId in ({0});";
+
         public static string SQL_DEVICE_BOOK_DELETE = "delete FROM epl_books where bookId in ({0});";
 
         public static string SQL_DEVICE_BOOKSCLASS_DELETE = "delete FROM epl_book_class where bookId in ({0});";
@@ -71,12 +73,12 @@ namespace PrilaTec.DAL.Book
 
         public static DataTable FindExistCourseBooks(string sncode, string[] bookIds)
         {
-            var temp = bookIds.Select(item => string.Format("'{0}'", (item ?? string.Empty).Replace("'", "''")));
+            var temp = bookIds.Select((item, i) => "@bookId" + i);
             var tempStr = string.Join(",", temp);
 
-            string strSqlBook = string.Format(SQL_DEVICE_BOOK_SELECTEXISTIDS, tempStr);
+            string strSqlBook = string.Format(SQL_DEVICE_COURSE_BOOK_SELECTEXISTIDS, tempStr);
             var sqlhelper = deviceSqliteHelper(sncode);
-            return sqlhelper.ExecuteDataTable(strSqlBook, null);
+            return sqlhelper.ExecuteDataTable(strSqlBook, bookIds.Select((item, i) => new SQLiteParameter("@bookId" + i, item)).ToArray());
         }
 
         public static DataTable FindAllDeviceBookIds(string sncode)
@@ -134,7 +136,7 @@ namespace PrilaTec.DAL.Book
             string strSqlEPLBookDelete = string.Format(SQL_DEVICE_BOOK_DELETE, idString);
 
             string strSqlCourseBookDelete = SQL_DEVICE_COURSE_BOOKS_DELETE;
-            if (classCode != string.Empty)
+            if (!string.IsNullOrEmpty(classCode))
                 strSqlCourseBookDelete += string.Format(" and classCode='{0}';", (classCode ?? string.Empty).Replace("'", "''"));
             else
                 strSqlCourseBookDelete += ";";

@@ -21,8 +21,8 @@ namespace PrilaTec.DAL.DB
         #region 数据库修改语句UDISK
         //上传用户数据库存在部分字段类型不支持，需重建新表
         private static string SQL_UDISK_ALTERCOLUMNTYPE1 = "ALTER TABLE epl_books RENAME TO _epl_books_old_20140409;";
-        private static string SQL_UDISK_ALTERCOLUMNTYPE2 = "CREATE TABLE epl_books (ID integer PRIMARY KEY AUTOINCREMENT,bookId text(20),bookVersion text(200),bookName text(200),bookAuthor text(200),bookPage integer,bookSize integer,bookPress text(200),bookAge integer,bookIntroduction text,avgScore integer,bookPrice text,bookmarketPrice text,bookPlayPath TEXT(255),bookCoverUrl TEXT(255),bookPinyin TEXT(200),cateId integer,updateTime text,recentPlayTime text,topicClassCode TEXT,domainClassCode TEXT,subDomainClassCode TEXT,hasTeachModel boolean,book_index integer);";
-        private static string SQL_UDISK_ALTERCOLUMNTYPE3 = "INSERT INTO epl_books(ID, bookId, bookVersion, bookName, bookAuthor, bookPage, bookSize, bookPress, bookAge, bookIntroduction, avgScore, bookPrice, bookmarketPrice, bookPlayPath, bookCoverUrl, bookPinyin, cateId, updateTime, recentPlayTime, topicClassCode, domainClassCode, subDomainClassCode, hasTeachModel, book_index) select ID, bookId, bookVersion, bookName, bookAuthor, bookPage, bookSize, bookPress, bookAge, bookIntroduction, avgScore, bookPrice, bookmarketPrice, bookPlayPath, bookCoverUrl, bookPinyin, cateId, updateTime, recentPlayTime, topicClassCode, domainClassCode, subDomainClassCode, hasTeachModel, book_index from _epl_books_old_20140409;";
+        private static string SQL_UDISK_ALTERCOLUMNTYPE2 = "CREATE TABLE epl_books (ID integer PRIMARY KEY AUTOINCREMENT,bookId text(20),bookVersion text(200),bookName text(200),bookAuthor text(200),bookPage integer,bookSize integer,bookPress text(200),bookAge integer,bookIntroduction text,avgScore integer,bookPrice text,bookmarketPrice text,bookPlayPath TEXT(255),bookCoverUrl TEXT(255),bookPinyin TEXT(200),cateId integer,updateTime text,recentPlayTime text,topicClassCode TEXT,domainClassCode TEXT,subDomainClassCode TEXT,hasTeachModel boolean,book_index integer,readerVersion text);";
+        private static string SQL_UDISK_ALTERCOLUMNTYPE3 = "INSERT INTO epl_books(ID, bookId, bookVersion, bookName, bookAuthor, bookPage, bookSize, bookPress, bookAge, bookIntroduction, avgScore, bookPrice, bookmarketPrice, bookPlayPath, bookCoverUrl, bookPinyin, cateId, updateTime, recentPlayTime, topicClassCode, domainClassCode, subDomainClassCode, hasTeachModel, book_index, readerVersion) select ID, bookId, bookVersion, bookName, bookAuthor, bookPage, bookSize, bookPress, bookAge, bookIntroduction, avgScore, bookPrice, bookmarketPrice, bookPlayPath, bookCoverUrl, bookPinyin, cateId, updateTime, recentPlayTime, topicClassCode, domainClassCode, subDomainClassCode, hasTeachModel, book_index, readerVersion from _epl_books_old_20140409;";
         private static string SQL_UDISK_ALTERCOLUMNTYPE4 = "DROP TABLE _epl_books_old_20140409;";
 
         /// <summary>
@@ -337,8 +337,8 @@ namespace PrilaTec.DAL.DB
                 //支持4.0.7以前数据库
                 listSql.Add(SQL_UDISK_ALTERCOLUMNTYPE1);
                 // The rebuild copies every listed column out of the renamed table, so
-                // hasTeachModel and book_index must already exist; the column checks above queue
-                // those additions first in the same batch.
+                // hasTeachModel, book_index and readerVersion must already exist; the column checks
+                // above queue those additions first in the same batch.
                 listSql.Add(SQL_UDISK_ALTERCOLUMNTYPE2);
                 listSql.Add(SQL_UDISK_ALTERCOLUMNTYPE3);
                 listSql.Add(SQL_UDISK_ALTERCOLUMNTYPE4);

@@ -68,8 +68,9 @@ namespace PrilaTec.DAL.Device
             // empty id.
             if (versionResource.IndexOf("3Q") >= 0 || versionResource.IndexOf("ats") >= 0)
             {
-                // A matching name with no '-' makes Split return one element, and index 1 throws.
-                remark = versionResource.Split('-')[1];
+                // A matching name with no '-' keeps the empty id.
+                string[] parts = versionResource.Split('-');
+                if (parts.Length > 1) remark = parts[1];
             }
 
             SQLiteParameter[] paramsFramework1 =

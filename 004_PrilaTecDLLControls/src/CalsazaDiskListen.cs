@@ -41,7 +41,7 @@ namespace PrilaTec.DLLControls
         /// <summary>
         /// Set by Start; calling ListeningCalsazaDisk first throws inside the try and only logs.
         /// </summary>
-        static CalsazaDiskEventsCB CalsazaDiskEventsCBCallBack;
+        CalsazaDiskEventsCB CalsazaDiskEventsCBCallBack;
         public void CalsazaDiskTask()
         {
             ListeningCalsazaDisk();
@@ -71,8 +71,8 @@ namespace PrilaTec.DLLControls
                         calsazaDiskEvent.CurrDisk = diskList;
                         calsazaDiskEvent.Status = ListeningStatus.REMOVE;
                     }
-                    //设备数量增加
-                    else if (calsazaDiskEvent.CurrDisk.Count < diskList.Count)
+                    //设备数量增加，或数量不变而设备更换
+                    else
                     {
                         foreach (var item in diskList)
                         {

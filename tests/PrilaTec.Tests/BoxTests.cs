@@ -31,10 +31,15 @@ namespace PrilaTec.Tests
             };
 
             listen.Start();
+            // One box swapped for another between two scans is a new box.
             Directory.Delete(Path.Combine(Boxes.Root, "E"), true);
+            Boxes.Plug('G', "SN00000000009", false);
+            listen.ListeningCalsazaDisk();
+            listen.ListeningCalsazaDisk();
+            Directory.Delete(Path.Combine(Boxes.Root, "G"), true);
             listen.ListeningCalsazaDisk();
 
-            Assert.Equal(new[] { (ListeningStatus.NEW, SN, 'E'), (ListeningStatus.REMOVE, SN, 'E') }, seen);
+            Assert.Equal(new[] { (ListeningStatus.NEW, SN, 'E'), (ListeningStatus.NEW, "SN00000000009", 'G'), (ListeningStatus.REMOVE, "SN00000000009", 'G') }, seen);
         }
 
         [Fact]

@@ -45,9 +45,11 @@ namespace PrilaTec.Net
                     resultStr = HttpHelper.Post(url, nvc);
                     try
                     {
-                        // Any parse failure is logged with its stack trace and turned into one
-                        // fixed message, so callers never see the raw parser error.
+                        // Any parse failure, an empty reply included, is logged with its stack
+                        // trace and turned into one fixed message, so callers never see the raw
+                        // parser error.
                         result = JSONHelper.DeserializeObject<ResponseResult<T>>(resultStr);
+                        if (result == null) throw new Exception("请求服务器数据失败.");
                     }
                     catch (Exception m)
                     {
@@ -70,8 +72,12 @@ namespace PrilaTec.Net
                     }
                     else
                     {
-                        if(isCode) errorAction?.Invoke(result.code);
-                        else errorAction?.Invoke(result.message);
+                        // The error callback runs on the UI thread as the success callback does.
+                        Application.Current.Dispatcher.Invoke(new Action(delegate()
+                        {
+                            if(isCode) errorAction?.Invoke(result.code);
+                            else errorAction?.Invoke(result.message);
+                        }));
                     }
                     return 1;
                 });

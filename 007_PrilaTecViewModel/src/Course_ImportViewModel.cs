@@ -121,9 +121,8 @@ namespace PrilaTec.ViewModel
         {
 
             this.IsImporting = false;
-            // TokenSource is only created in ImportBooks, so cancelling before any import has
-            // started has no source to cancel.
-            TokenSource.Cancel();
+            // TokenSource is only created in ImportBooks; before any import there is none to cancel.
+            TokenSource?.Cancel();
             ImportQueue.Clear();
             this.TotalCount = 0;
             this.CurrentCount = 0;
@@ -181,16 +180,28 @@ namespace PrilaTec.ViewModel
             bool isAllFinished = false;
 
             // With no cover, book or teacher url there is nothing to wait for; without this return
-            // the wait would block forever.
-            if (finishCover & finishBook & finishTeach) return;//如果全部已经下载,直接结束
+            // the wait would block forever. The last book of the batch still ends the batch.
+            if (finishCover & finishBook & finishTeach)//如果全部已经下载,直接结束
+            {
+                if (this.CurrentCount == this.TotalCount)
+                {
+                    this.IsImporting = false;
+                    this.TotalCount = 0;
+                    this.CurrentCount = 0;
+                    this.SendMsg(true, MessengeTokens.ChangeDeviceBookCount);
+                }
+                return;
+            }
             // Each completed handler checks the three flags together, and only the handler that
             // sees all of them done sets this event to release the queue.
             AutoResetEvent _autoResetEvent = new AutoResetEvent(false);
-            // -1 marks a total not yet reported. While one of the two totals is still -1 the
-            // percentage uses a denominator off by one, which only holds progress down or makes it
-            // negative.
-            double bookTotalByte = -1;
-            double teachTotalByte = -1;
+            // The handlers run on different threads; each sets its flag and checks all three under
+            // this lock, so only the last one runs FinishDownload.
+            object finishLock = new object();
+            // -1 marks a total not yet reported; a package that is not downloaded counts 0. The
+            // percentage is worked out once both totals are known.
+            double bookTotalByte = existBook ? -1 : 0;
+            double teachTotalByte = existTeach ? -1 : 0;
             double bookCurrentByte = 0;
             double teachCurrentByte = 0;
 
@@ -226,8 +237,18 @@ namespace PrilaTec.ViewModel
                             wc.CancelAsync();
                             return;
                         }
-                        finishCover = true;
-                        FinishDownload(finishCover & finishBook & finishTeach, existTeach, book, out isAllFinished);
+                        // A failed download ends the batch, as a full device does.
+                        if (e.Error != null)
+                        {
+                            ShowMessageTip(book.bookName + "下载失败！", null, "信息提示");
+                            this.CancleCmd.Execute(null);
+                            return;
+                        }
+                        lock (finishLock)
+                        {
+                            finishCover = true;
+                            FinishDownload(finishCover & finishBook & finishTeach, existTeach, book, out isAllFinished);
+                        }
                         if (isAllFinished)
                             _autoResetEvent.Set();
                     };
@@ -266,7 +287,8 @@ namespace PrilaTec.ViewModel
                         // and writing. Example: 30 of 100 bytes of the book plus 15 of 50 of the
                         // teacher package gives 45 * 90 / 150 = 27. Math.Max keeps the bar from
                         // moving backward.
-                        DownloadRate = Math.Max((teachCurrentByte + bookCurrentByte) * 90 / (bookTotalByte + teachTotalByte), DownloadRate);
+                        if (bookTotalByte >= 0 && teachTotalByte >= 0)
+                            DownloadRate = Math.Max((teachCurrentByte + bookCurrentByte) * 90 / (bookTotalByte + teachTotalByte), DownloadRate);
                     };
                     wc.DownloadFileCompleted += (sender, e) =>
                     {
@@ -275,8 +297,17 @@ namespace PrilaTec.ViewModel
                             wc.CancelAsync();
                             return;
                         }
-                        finishBook = true;
-                        FinishDownload(finishCover & finishBook & finishTeach, existTeach, book, out isAllFinished);
+                        if (e.Error != null)
+                        {
+                            ShowMessageTip(book.bookName + "下载失败！", null, "信息提示");
+                            this.CancleCmd.Execute(null);
+                            return;
+                        }
+                        lock (finishLock)
+                        {
+                            finishBook = true;
+                            FinishDownload(finishCover & finishBook & finishTeach, existTeach, book, out isAllFinished);
+                        }
                         if (isAllFinished)
                             _autoResetEvent.Set();
                     };
@@ -310,7 +341,8 @@ namespace PrilaTec.ViewModel
                             teachTotalByte = e.TotalBytesToReceive;
                         }
                         teachCurrentByte = e.BytesReceived;
-                        DownloadRate = Math.Max((teachCurrentByte + bookCurrentByte) * 90 / (bookTotalByte + teachTotalByte), DownloadRate);
+                        if (bookTotalByte >= 0 && teachTotalByte >= 0)
+                            DownloadRate = Math.Max((teachCurrentByte + bookCurrentByte) * 90 / (bookTotalByte + teachTotalByte), DownloadRate);
                     };
                     wc.DownloadFileCompleted += (sender, e) =>
                     {
@@ -319,9 +351,17 @@ namespace PrilaTec.ViewModel
                             wc.CancelAsync();
                             return;
                         }
-                        finishTeach = true;
-
-                        FinishDownload(finishCover & finishBook & finishTeach, existTeach, book, out isAllFinished);
+                        if (e.Error != null)
+                        {
+                            ShowMessageTip(book.bookName + "下载失败！", null, "信息提示");
+                            this.CancleCmd.Execute(null);
+                            return;
+                        }
+                        lock (finishLock)
+                        {
+                            finishTeach = true;
+                            FinishDownload(finishCover & finishBook & finishTeach, existTeach, book, out isAllFinished);
+                        }
                         if (isAllFinished)
                             _autoResetEvent.Set();
                     };

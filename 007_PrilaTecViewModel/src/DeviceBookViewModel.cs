@@ -268,9 +268,12 @@ namespace PrilaTec.ViewModel
             // Page index is 1-based. For example, with a page size of 6 and page 3, 12 books are
             // skipped and books 13 to 18 are shown.
             int skipCount = PageSizeVM.PageSize * (index - 1);
-            // Deferred LINQ query over Books. It is evaluated when the view enumerates it, so it
-            // reflects later changes to Books.
-            CurrentBooks = Books.Skip(skipCount).Take(PageSizeVM.PageSize);
+            // A copy of the page, taken under the lock, so a later reload does not change what the
+            // view is enumerating.
+            lock (Books)
+            {
+                CurrentBooks = Books.Skip(skipCount).Take(PageSizeVM.PageSize).ToList();
+            }
         }
 
         public MyQueue AddQueue { get; set; }
@@ -387,9 +390,9 @@ namespace PrilaTec.ViewModel
                 CalsazaDLLMethod.ReadDataFromHidden(vm.SourceBook.bookId + ".png", SNCode);
             }
 
-            // Sent even if the read failed. The handler then sets the cover path whether or not
-            // the file exists.
-            SendMsg(vm.SourceBook.bookId, MessengeTokens.UpdateDeivceBookCover);
+            // Sent only when the cover is there, so a failed read keeps the placeholder.
+            if (File.Exists(coverPath))
+                SendMsg(vm.SourceBook.bookId, MessengeTokens.UpdateDeivceBookCover);
         }
 
         private bool CheckIsDownloading()

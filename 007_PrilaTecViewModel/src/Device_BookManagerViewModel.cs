@@ -175,8 +175,12 @@ namespace PrilaTec.ViewModel
             // Pages start at 1. Example: page 3 with 15 per page skips 30 and shows books 31 to
             // 45.
             int skip = this.PageSizeVM.PageSize * (index - 1);
-            // CurrentBooks is a lazy query over Books, so rebuilding Books changes what it yields.
-            CurrentBooks = Books.Skip(skip).Take(PageSizeVM.PageSize);
+            // CurrentBooks is a copy of the page taken under the lock, so rebuilding Books does not
+            // change what the view is enumerating.
+            lock (Books)
+            {
+                CurrentBooks = Books.Skip(skip).Take(PageSizeVM.PageSize).ToList();
+            }
         }
         public ActionCommand<string> ToTopDeviceBookCmd { get; set; }
         private void ToTopDeviceBook(string id)
@@ -207,7 +211,7 @@ namespace PrilaTec.ViewModel
         {
             // Only selected books on the current page are collected, before the selection is
             // cleared below.
-            var bookIds = CurrentBooks
+            var bookIds = (CurrentBooks ?? Enumerable.Empty<BookManager_DeviceBookViewModel>())
                 .Where(bk => bk.IsSelected)
                 .Select(bk => bk.SourceBook.bookId).ToArray();
             // Batch mode is left and selection cleared even when nothing was selected.

@@ -209,7 +209,7 @@ namespace PrilaTec.ViewModel
                 wct.DownloadFileCompleted +=
                     (sender, e) =>
                     {
-                        OpenPDF();
+                        if (e.Error == null) OpenPDF();
                     };
                 wct.DownloadFileAsync(new Uri("http://download.example/PicLib/ManagerV1.1.pdf"), tmppath);
             }

@@ -35,8 +35,11 @@ namespace PrilaTec.Tests
         {
             Boxes.Fresh();
             var ui = new Ui();
-            new Device_BookManagerViewModel(null).GetDeviceBooksCmd.Execute(null);
+            var unloaded = new Device_BookManagerViewModel(null);
+            unloaded.GetDeviceBooksCmd.Execute(null);
             Assert.True(ui.Saw("请先连接设备！"));
+            unloaded.RemoveSelectedDeviceBooksCmd.Execute(null);
+            Assert.True(ui.Saw("未选中任何书籍"));
 
             Boxes.Plug('K', SN);
             var download = new Panel_DownloadViewModel();
@@ -73,6 +76,16 @@ namespace PrilaTec.Tests
                 Assert.Equal(new[] { "B02", "B01" }, manager.CurrentBooks.Select(b => b.SourceBook.bookId));
             }
 
+            // A page the view is going through stays as it was while a reload runs.
+            var managerPage = manager.CurrentBooks;
+            var importPage = download.DeviceBookVM.CurrentBooks;
+            var shown = managerPage.Concat<object>(importPage).ToArray();
+            Assert.True(DeviceBookBLL.DeviceBookToTop(SN, "B01"));
+            Interlocked.Exchange(ref reloads, 0);
+            ui.Send(true, MessengeTokens.ChangeDeviceBookCount);
+            Ui.Until(() => reloads == 2, "reload under the view");
+            Assert.Equal(shown, managerPage.Concat<object>(importPage));
+
             manager.Keyword = "pear";
             manager.GetDeviceBooksCmd.Execute(null);
             Ui.Until(() => manager.PageSizeVM.TotalCount == 1 && manager.CurrentBooks.Count() == 1, "keyword");
@@ -88,7 +101,7 @@ namespace PrilaTec.Tests
             }
             manager.RemoveSelectedDeviceBooksCmd.Execute(null);
             Ui.Until(() => manager.PageSizeVM.TotalCount == 15, "batch delete");
-            Assert.Equal(new[] { "B05", "B17" }, new[] { "B05", "B17", "B16" }.Except(DeviceBookBLL.FindAllDeviceBookIds(SN)));
+            Assert.Equal(new[] { "B05", "B01" }, new[] { "B05", "B01", "B17" }.Except(DeviceBookBLL.FindAllDeviceBookIds(SN)));
             System.GC.KeepAlive(download);
         }
 
@@ -182,7 +195,7 @@ namespace PrilaTec.Tests
         }
 
         [Fact]
-        public void CourseImportWithNoRoomTipsAndTheNextImportStillLands()
+        public void CourseImportWithNoRoomOrAFailedDownloadTipsAndTheNextImportStillLands()
         {
             Boxes.Fresh();
             Boxes.Plug('N', SN, capacityMb: 1);
@@ -199,6 +212,11 @@ namespace PrilaTec.Tests
                 Ui.Until(() => ui.Saw("设备空间不足,无法写入书籍.") && !course.ImportVM.IsImporting, "no room");
 
                 course.CourseBooks.Clear();
+                course.CourseBooks.Add(new Course_BookViewModel(new ResponseScheduleBook { bookCode = "GONE", bookName = "Gone", bookUrl = server.Url + "GONE.zip", scheduleTime = "2024-03-05 10:00:00", gradeCode = "G1" }));
+                course.ImportCurrentBooksCmd.Execute(null);
+                Ui.Until(() => ui.Saw("Gone下载失败！") && !course.ImportVM.IsImporting, "failed download");
+
+                course.CourseBooks.Clear();
                 course.CourseBooks.Add(new Course_BookViewModel(new ResponseScheduleBook { bookCode = "S1", bookName = "Small", bookUrl = server.Url + "S1.zip", scheduleTime = "2024-03-06 10:00:00", gradeCode = "G1" }));
                 course.ImportCurrentBooksCmd.Execute(null);
                 Ui.Until(() => File.Exists(Boxes.Hidden('N', "Book/S1.zip")) && !course.ImportVM.IsImporting, "next import");
@@ -213,6 +231,7 @@ namespace PrilaTec.Tests
             Boxes.Plug('P', SN);
             var ui = new Ui();
             var course = new Panel_CourseViewModel();
+            course.ImportVM.CancleCmd.Execute(null);
             new Device_InfoViewModel().SetDeviceInfo(new ResponseDevice { deviceNo = SN });
             using (var server = new FileServer())
             {
@@ -237,6 +256,24 @@ namespace PrilaTec.Tests
             }
             Assert.False(File.Exists(Boxes.Hidden('P', "Book/SLOW.zip")));
             Assert.Equal(new[] { "S2" }, DeviceBookBLL.FindAllDeviceBookIds(SN));
+        }
+
+        [Fact]
+        public void DownloadMessageCallsBackOnlyWhenTheFileArrived()
+        {
+            var message = new PrilaTec.ViewModel.Message.MessageDownloadViewModel();
+            var arrived = new System.Collections.Generic.List<string>();
+            using (var server = new FileServer())
+            {
+                server.Files["help.pdf"] = new byte[] { 1, 2 };
+                foreach (var name in new[] { "missing.pdf", "help.pdf" })
+                {
+                    string path = Path.Combine(Path.GetTempPath(), name);
+                    message.Update(new PrilaTec.Models.Message.MessageDownloadContainer { Url = server.Url + name, SavePath = path, SuccessCallback = () => arrived.Add(name) });
+                    Ui.Until(() => !message.IsShow, name);
+                }
+            }
+            Assert.Equal(new[] { "help.pdf" }, arrived);
         }
 
         [Fact]

@@ -73,7 +73,7 @@ namespace PrilaTec.ViewModel.Message
                     if (IsCancle == false)
                     {
                         // For example, 512000 of 2048000 bytes gives 25.
-                        CurrentValue = (int)(Math.Round((double)(e.BytesReceived * 100 / e.TotalBytesToReceive), 0));
+                        CurrentValue = e.ProgressPercentage;
                     }
                     else
                     {//取消下载时能一定程度释放掉当前的资源
@@ -86,9 +86,9 @@ namespace PrilaTec.ViewModel.Message
 
                 wc.DownloadFileCompleted += (sender, e) =>
                 {
-                    // A cancelled transfer skips the success callback. Either way the state is
-                    // reset so the next Update starts at zero with the cancel flag cleared.
-                    if (e.Cancelled == false)
+                    // A cancelled or failed transfer skips the success callback. Either way the
+                    // state is reset so the next Update starts at zero with the cancel flag cleared.
+                    if (e.Cancelled == false && e.Error == null)
                     {
                         Callback.Invoke();
                     }

@@ -9,12 +9,8 @@ namespace PrilaTec.BLL
     {
         protected static T DataSourceToEntry<T>(DataRow r)
         {
-            T t;
-            t = default(T);
-            t = System.Activator.CreateInstance<T>();
-            PropertyInfo[] properties = t.GetType().GetProperties();
-            PropertyInfo[] array = properties;
-            foreach (PropertyInfo propertyInfo in array)
+            T t = System.Activator.CreateInstance<T>();
+            foreach (PropertyInfo propertyInfo in t.GetType().GetProperties())
             {
                 if (r.Table.Columns.Contains(propertyInfo.Name))
                 {
@@ -32,15 +28,12 @@ namespace PrilaTec.BLL
         protected static List<T> DataSourceToEntry<T>(System.Data.DataTable dt)
         {
             List<T> list = new List<T>();
-            T result;
-            result = default(T);
             PropertyInfo[] properties = typeof(T).GetProperties();
             foreach (System.Data.DataRow dataRow in dt.Rows)
             {
-                result = System.Activator.CreateInstance<T>();
+                T result = System.Activator.CreateInstance<T>();
                 list.Add(result);
-                PropertyInfo[] array = properties;
-                foreach (PropertyInfo propertyInfo in array)
+                foreach (PropertyInfo propertyInfo in properties)
                 {
                     if (!dt.Columns.Contains(propertyInfo.Name))
                     {

@@ -111,7 +111,7 @@ namespace PrilaTec.BLL.Book
             newBook.topicClassCode = book.topicClassCode;
             newBook.domainClassCode = book.domainClassCode;
             newBook.subDomainClassCode = book.subDomainClassCode;
-            newBook.hasTeachModel = string.IsNullOrEmpty(book.teachModelURL) ? false : true;
+            newBook.hasTeachModel = !string.IsNullOrEmpty(book.teachModelURL);
             DAL.Book.DeviceBookDAL.AddClass(sncode, ownerClass.classCode,book.gradeCode, ownerClass.className, DateTime.Now);
             string time = TimeHelper.GetTimeStamp(Convert.ToDateTime(book.scheduleTime));
             return PrilaTec.DAL.Book.DeviceBookDAL.AddCourseBook(sncode, newBook, ownerClass.classCode, book.bookCode, time);

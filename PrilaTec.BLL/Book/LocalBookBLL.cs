@@ -29,9 +29,9 @@ namespace PrilaTec.BLL.Book
         /// <param name="subDomainClassCode">三级分类</param>
         /// <param name="cateId">四级分类</param>
         /// <param name="keyword">检索关键字</param>
-        public static List<LocalBook> SelectLocalBooks(string domainClassCode, string topicClassCode, string subDomainClassCode, string cateId, string keyword, int pageIndex, int pageSizeout, out int totalCount)
+        public static List<LocalBook> SelectLocalBooks(string domainClassCode, string topicClassCode, string subDomainClassCode, string cateId, string keyword, int pageIndex, int pageSize, out int totalCount)
         {
-            System.Data.DataTable dt = PrilaTec.DAL.Book.LocalBookDAL.SelectLocalBooks(domainClassCode, topicClassCode, subDomainClassCode, cateId, keyword, pageIndex, pageSizeout, out totalCount);
+            System.Data.DataTable dt = PrilaTec.DAL.Book.LocalBookDAL.SelectLocalBooks(domainClassCode, topicClassCode, subDomainClassCode, cateId, keyword, pageIndex, pageSize, out totalCount);
             return DataSourceToEntry<LocalBook>(dt);
         }
 

@@ -2,9 +2,9 @@ namespace PrilaTec.BLL.DB
 {
     public class DBInitBLL
     {
-        public static bool InitManagerDB(string temp)
+        public static bool InitManagerDB(string scriptPath)
         {
-            return PrilaTec.DAL.DB.DBInitDAL.InitManagerDB(temp);
+            return PrilaTec.DAL.DB.DBInitDAL.InitManagerDB(scriptPath);
         }
 
         public static bool UpdateLocalDBToRecent(string currVersion)

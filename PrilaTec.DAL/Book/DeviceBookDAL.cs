@@ -63,20 +63,20 @@ namespace PrilaTec.DAL.Book
 
         public static DataTable FindExistDeviceBooks(string sncode, string[] bookIds)
         {
-            var temp = bookIds.Select(item => string.Format("'{0}'", (item ?? string.Empty).Replace("'", "''")));
-            var tempStr = string.Join(",", temp);
+            var quotedIds = bookIds.Select(item => string.Format("'{0}'", (item ?? string.Empty).Replace("'", "''")));
+            var idString = string.Join(",", quotedIds);
 
-            string strSqlBook = string.Format(SQL_DEVICE_BOOK_SELECTEXISTIDS, tempStr);
+            string strSqlBook = string.Format(SQL_DEVICE_BOOK_SELECTEXISTIDS, idString);
             var sqlhelper = deviceSqliteHelper(sncode);
             return sqlhelper.ExecuteDataTable(strSqlBook, null);
         }
 
         public static DataTable FindExistCourseBooks(string sncode, string[] bookIds)
         {
-            var temp = bookIds.Select((item, i) => "@bookId" + i);
-            var tempStr = string.Join(",", temp);
+            var placeholders = bookIds.Select((item, i) => "@bookId" + i);
+            var idString = string.Join(",", placeholders);
 
-            string strSqlBook = string.Format(SQL_DEVICE_COURSE_BOOK_SELECTEXISTIDS, tempStr);
+            string strSqlBook = string.Format(SQL_DEVICE_COURSE_BOOK_SELECTEXISTIDS, idString);
             var sqlhelper = deviceSqliteHelper(sncode);
             return sqlhelper.ExecuteDataTable(strSqlBook, bookIds.Select((item, i) => new SQLiteParameter("@bookId" + i, item)).ToArray());
         }
@@ -125,10 +125,10 @@ namespace PrilaTec.DAL.Book
 
             #endregion
 
-            var sbs = new ArrayList() { parameters, parametersClass };
+            var paramsList = new ArrayList() { parameters, parametersClass };
             var commands = new string[] { SQL_DEVICE_BOOK_ADD, SQL_DEVICE_BOOKCLASS_ADD };
             var sqlhelper = deviceSqliteHelper(sncode);
-            return sqlhelper.ExecuteNonQueryJustForUDisk(sncode, true, commands, sbs);
+            return sqlhelper.ExecuteNonQueryJustForUDisk(sncode, true, commands, paramsList);
         }
 
         public static bool DeleteDeviceBook(string sncode, string idString, string classCode)
@@ -151,7 +151,7 @@ namespace PrilaTec.DAL.Book
 
         public static bool ClearDeviceBook(string sncode)
         {
-            var strSqlArray = new string[] { SQL_DEVICE_BOOK_CLEAR, SQL_DEVICE_COURSE_BOOKS_CLEAR, SQL_DEVICE_CLASS_CLEAR, SQL_DEVICE_BOOK_CLASS_CLEAR }; ;
+            var strSqlArray = new string[] { SQL_DEVICE_BOOK_CLEAR, SQL_DEVICE_COURSE_BOOKS_CLEAR, SQL_DEVICE_CLASS_CLEAR, SQL_DEVICE_BOOK_CLASS_CLEAR };
             var sqlhelper = deviceSqliteHelper(sncode);
             return sqlhelper.ExecuteNonQueryJustForUDisk(sncode, true, strSqlArray, null);
         }
@@ -183,7 +183,7 @@ namespace PrilaTec.DAL.Book
         {
             #region parameters
 
-            SQLiteParameter[] parametersClass = new SQLiteParameter[] {
+            SQLiteParameter[] parametersCourseBook = new SQLiteParameter[] {
                 new SQLiteParameter("@classCode",classCode) {DbType=System.Data.DbType.AnsiString},
                 new SQLiteParameter("@bookId",bookId) {DbType=System.Data.DbType.AnsiString },
                 new SQLiteParameter("@time",time) {DbType=System.Data.DbType.AnsiString },
@@ -208,11 +208,11 @@ namespace PrilaTec.DAL.Book
                 new SQLiteParameter("@hasTeachModel",book.hasTeachModel ){DbType=DbType.Boolean},
             };
 
-            SQLiteParameter[] parametersR = new SQLiteParameter[] {
+            SQLiteParameter[] parametersClassDelete = new SQLiteParameter[] {
                 new SQLiteParameter("@bookId",book.bookId) {DbType=System.Data.DbType.AnsiString},
             };
 
-            SQLiteParameter[] parametersClass1 = new SQLiteParameter[] {
+            SQLiteParameter[] parametersClassAdd = new SQLiteParameter[] {
                 new SQLiteParameter("@bookId",book.bookId){DbType=DbType.AnsiString},
                 new SQLiteParameter("@topicClassCode",book.topicClassCode ){DbType=DbType.String },
                 new SQLiteParameter("@domainClassCode",book.domainClassCode ){DbType=DbType.String },
@@ -220,10 +220,10 @@ namespace PrilaTec.DAL.Book
             };
             #endregion
 
-            var sbs = new ArrayList() { parametersBook, parametersClass, parametersR, parametersClass1 };
+            var paramsList = new ArrayList() { parametersBook, parametersCourseBook, parametersClassDelete, parametersClassAdd };
             var commands = new string[] { SQL_DEVICE_BOOK_ADD, SQL_DEVICE_COURSE_BOOKS_ADD, SQL_DEVICE_BOOKCLASS_DELETE, SQL_DEVICE_BOOKCLASS_ADD };
             var sqlhelper = deviceSqliteHelper(sncode);
-            return sqlhelper.ExecuteNonQueryJustForUDisk(sncode, true, commands, sbs);
+            return sqlhelper.ExecuteNonQueryJustForUDisk(sncode, true, commands, paramsList);
         }
     }
 }

@@ -108,10 +108,10 @@ namespace PrilaTec.DAL.Book
 
         public static DataTable FindExistLocalBooks(string[] bookIds)
         {
-            var temp = bookIds.Select(item => string.Format("'{0}'", (item ?? string.Empty).Replace("'", "''")));
-            var tempStr = string.Join(",", temp);
+            var quotedIds = bookIds.Select(item => string.Format("'{0}'", (item ?? string.Empty).Replace("'", "''")));
+            var idString = string.Join(",", quotedIds);
 
-            string sql = string.Format(SQL_LOCALBOOK_SELECTEXISTIDS, tempStr);
+            string sql = string.Format(SQL_LOCALBOOK_SELECTEXISTIDS, idString);
             return managerSqliteHelper.ExecuteDataTable(sql, null);
         }
 
@@ -145,10 +145,10 @@ namespace PrilaTec.DAL.Book
 
         public static bool DeleteLocalBook(string[] bookIds)
         {
-            var temp = bookIds.Select(item => string.Format("'{0}'", (item ?? string.Empty).Replace("'", "''")));
-            var tempStr = string.Join(",", temp);
+            var quotedIds = bookIds.Select(item => string.Format("'{0}'", (item ?? string.Empty).Replace("'", "''")));
+            var idString = string.Join(",", quotedIds);
 
-            return DeleteLocalBook(tempStr);
+            return DeleteLocalBook(idString);
         }
 
         public static bool DeleteLocalBook(string idString)

@@ -29,9 +29,9 @@ namespace PrilaTec.DAL.DB
         /// The remark is inserted with string.Format; the value written becomes the version marker
         /// that CheckIsRecentUDiskDB compares.
         /// </summary>
-        private static string SQL_UDISK_ALTERCOLUMNTYPE5 = "update epl_initialization set remark='{0}';";
+        private static string SQL_UDISK_UPDATEREMARK = "update epl_initialization set remark='{0}';";
  
-        private static string SQL_UDISK_ALTERCOLUMNTYPE6 = "update epl_books set hasTeachModel='true';";
+        private static string SQL_UDISK_SETHASTEACHMODEL = "update epl_books set hasTeachModel='true';";
 
         //上传用户数据库存在部分字段类型不支持，需重建新表
         private static string SQL_UDISK_ALTERCOLUMNTYPE7 = "ALTER TABLE epl_book_class RENAME TO _epl_book_class_old_20140409;";
@@ -41,7 +41,7 @@ namespace PrilaTec.DAL.DB
 
 
         //1.9.3，修改设备码，构架，学员版introduction和FAQ
-        private static string SQL_UDISK_ALTERCOLUMNTYPE11 = "update epl_initialization set deviceId=@deviceId,framework=@framework,softwareIntroduction='萌逗食育专注于儿童食育教育，以电子互动课件为基础，结合是与操作材料、食育区角材料、家园共育学生用书、食育环创等形式，提供全方位幼儿园食育教育服务。为园所构建食育健康特色，以及强化生活化课程方面提供帮助与支持。',FAQ='如果在使用本课件的过程中有任何的疑惑、问题和建议，可以向我们进行反馈，这将有益于我们更快的完善产品，为您提供更好的服务和用户体验。';";
+        private static string SQL_UDISK_UPDATEDEVICEINFO = "update epl_initialization set deviceId=@deviceId,framework=@framework,softwareIntroduction='萌逗食育专注于儿童食育教育，以电子互动课件为基础，结合是与操作材料、食育区角材料、家园共育学生用书、食育环创等形式，提供全方位幼儿园食育教育服务。为园所构建食育健康特色，以及强化生活化课程方面提供帮助与支持。',FAQ='如果在使用本课件的过程中有任何的疑惑、问题和建议，可以向我们进行反馈，这将有益于我们更快的完善产品，为您提供更好的服务和用户体验。';";
 
         //取消自动锁定
         private static string SQL_UDISK_UNLOCK = "update epl_initialization set macAddress=NULL;";
@@ -116,7 +116,7 @@ namespace PrilaTec.DAL.DB
         /// <summary>
         /// 加载本机数据库初始化数据
         /// </summary>
-        public static bool InitManagerDB(string temp)
+        public static bool InitManagerDB(string scriptPath)
         {
             try
             {
@@ -124,15 +124,15 @@ namespace PrilaTec.DAL.DB
                 // exists the method returns false, so false does not by itself signal an error.
                 if (File.Exists(PathDictionary.DBNAME()) == false)
                 {
-                    // The script path is the application base directory joined directly to temp,
-                    // with no separator added, so temp must carry whatever separator it needs.
-                    return managerSqliteHelper.ExecuteSqlFile(System.Threading.Thread.GetDomain().BaseDirectory + temp);
+                    // The path is the application base directory joined directly to scriptPath, with
+                    // no separator added, so scriptPath must carry whatever separator it needs.
+                    return managerSqliteHelper.ExecuteSqlFile(System.Threading.Thread.GetDomain().BaseDirectory + scriptPath);
                 }
                 return false;
             }
             catch (Exception ex)
             {
-                LogHelper.WriteErrToFile("SqliteControl", "InitManagerDB", ex.Message.ToString());
+                LogHelper.WriteErrToFile("SqliteControl", "InitManagerDB", ex.Message);
                 return false;
             }
         }
@@ -151,7 +151,7 @@ namespace PrilaTec.DAL.DB
                 // Strips the dots and divides by ten, e.g. "2.4.1" becomes 241 and then 24; the
                 // result is not read again in this method.
                 int version = Convert.ToInt32(currVersion.Replace(".", "")) / 10;
-                string dbVersion = managerSqliteHelper.ExecuteScalar(SQL_MANAGER_GETCURRVERSION, (SQLiteParameter[])null).ToString();
+                string dbVersion = managerSqliteHelper.ExecuteScalar(SQL_MANAGER_GETCURRVERSION, null).ToString();
                 // The upgrade runs only when the remark stored in epl_initialization differs from
                 // MANAGERRECENT; a database already marked current returns false, the same value
                 // as a failure.
@@ -169,13 +169,13 @@ namespace PrilaTec.DAL.DB
                         listSql.Add(SQL_MANAGER_ADDCOLUMN_READERVERSION);
                     // All statements are passed to one call, with true as the first argument, and
                     // the method reports success only when the returned count is above zero.
-                    return managerSqliteHelper.ExecuteNonQuery(true, listSql.ToArray(), (ArrayList)null) > 0;
+                    return managerSqliteHelper.ExecuteNonQuery(true, listSql.ToArray(), null) > 0;
                 }
                 return false;
             }
             catch (Exception ex)
             {
-                LogHelper.WriteErrToFile("SqliteControl", "UpdateLocalDBToRecent", ex.Message.ToString());
+                LogHelper.WriteErrToFile("SqliteControl", "UpdateLocalDBToRecent", ex.Message);
                 return false;
             }
         }
@@ -211,7 +211,7 @@ namespace PrilaTec.DAL.DB
         /// </summary>
         public static bool CheckIsRecentUDiskDB(string snCode)
         {
-            object obj = deviceSqliteHelper(snCode).ExecuteScalar(SQL_UDISK_GETISRECENTDB, (SQLiteParameter[])null);
+            object obj = deviceSqliteHelper(snCode).ExecuteScalar(SQL_UDISK_GETISRECENTDB, null);
             if (obj != null)
             {
                 string value = obj.ToString();
@@ -239,11 +239,11 @@ namespace PrilaTec.DAL.DB
 
                 // Returns true only when at least one row of epl_initialization was updated, so a
                 // table with no rows yields false.
-                return Convert.ToInt32(deviceSqliteHelper(snCode).ExecuteNonQueryJustForUDisk(snCode, SQL_UDISK_UPDATEFRAMEWORK, param)) > 0;
+                return deviceSqliteHelper(snCode).ExecuteNonQueryJustForUDisk(snCode, SQL_UDISK_UPDATEFRAMEWORK, param);
             }
             catch (Exception ex)
             {
-                LogHelper.WriteErrToFile("SqliteControl", "UpdateFrameWork", ex.Message.ToString());
+                LogHelper.WriteErrToFile("SqliteControl", "UpdateFrameWork", ex.Message);
                 return false;
             }
         }
@@ -263,11 +263,11 @@ namespace PrilaTec.DAL.DB
 
                 // The device id and framework are bound as parameters, while the introduction and
                 // FAQ texts are fixed inside the statement.
-                return Convert.ToInt32(deviceSqliteHelper(snCode).ExecuteNonQueryJustForUDisk(snCode, SQL_UDISK_ALTERCOLUMNTYPE11, param)) > 0;
+                return deviceSqliteHelper(snCode).ExecuteNonQueryJustForUDisk(snCode, SQL_UDISK_UPDATEDEVICEINFO, param);
             }
             catch (Exception ex)
             {
-                LogHelper.WriteErrToFile("SqliteControl", "UpdateMDToRecToUDisk", ex.Message.ToString());
+                LogHelper.WriteErrToFile("SqliteControl", "UpdateMDToRecToUDisk", ex.Message);
                 return false;
             }
         }
@@ -282,13 +282,13 @@ namespace PrilaTec.DAL.DB
                 SQLiteParameter[] param = new SQLiteParameter[1];
                 param[0] = new SQLiteParameter("@isAutoLock", isAutoLock);
                 param[0].DbType = DbType.String;
-                return Convert.ToInt32(deviceSqliteHelper(snCode).ExecuteNonQueryJustForUDisk(snCode, SQL_UDISK_ISAUTO_LOCK, param)) > 0;
+                return deviceSqliteHelper(snCode).ExecuteNonQueryJustForUDisk(snCode, SQL_UDISK_ISAUTO_LOCK, param);
             }
             catch (Exception ex)
             {
                 // The log entry here names UpdateMDToRecToUDisk, so errors from this method are
                 // logged under that name.
-                LogHelper.WriteErrToFile("SqliteControl", "UpdateMDToRecToUDisk", ex.Message.ToString());
+                LogHelper.WriteErrToFile("SqliteControl", "UpdateMDToRecToUDisk", ex.Message);
                 return false;
             }
         }
@@ -301,11 +301,11 @@ namespace PrilaTec.DAL.DB
             try
             {
                 // Clearing macAddress to NULL applies to every row of epl_initialization.
-                return Convert.ToInt32(deviceSqliteHelper(snCode).ExecuteNonQueryJustForUDisk(snCode, SQL_UDISK_UNLOCK, (SQLiteParameter[])null)) > 0;
+                return deviceSqliteHelper(snCode).ExecuteNonQueryJustForUDisk(snCode, SQL_UDISK_UNLOCK, null);
             }
             catch (Exception ex)
             {
-                LogHelper.WriteErrToFile("SqliteControl", "UnLockQLToRecToUDisk", ex.Message.ToString());
+                LogHelper.WriteErrToFile("SqliteControl", "UnLockQLToRecToUDisk", ex.Message);
                 return false;
             }
         }
@@ -344,24 +344,24 @@ namespace PrilaTec.DAL.DB
                 listSql.Add(SQL_UDISK_ALTERCOLUMNTYPE4);
                 // The view names epl_books, so it is made once the rebuilt table stands.
                 listSql.Add(SQL_UDISK_UPDATEVIEW2);
-                string sql = string.Format(SQL_UDISK_ALTERCOLUMNTYPE5, StatusDictionary.UDISKRECENT);
+                string sql = string.Format(SQL_UDISK_UPDATEREMARK, StatusDictionary.UDISKRECENT);
                 // The remark is set to UDISKRECENT inside the same batch that changes the schema,
                 // and CheckIsRecentUDiskDB reads that value to decide whether the device is
                 // current.
                 listSql.Add(sql);
                 // This runs after the copy, so every row, old or new, ends with hasTeachModel set
                 // to 'true'.
-                listSql.Add(SQL_UDISK_ALTERCOLUMNTYPE6);
+                listSql.Add(SQL_UDISK_SETHASTEACHMODEL);
                 listSql.Add(SQL_UDISK_ALTERCOLUMNTYPE7);
                 listSql.Add(SQL_UDISK_ALTERCOLUMNTYPE8);
                 listSql.Add(SQL_UDISK_ALTERCOLUMNTYPE9);
                 listSql.Add(SQL_UDISK_ALTERCOLUMNTYPE10);
 
-                return deviceSqliteHelper(snCode).ExecuteNonQueryJustForUDisk(snCode, true, listSql.ToArray(), (ArrayList)null);
+                return deviceSqliteHelper(snCode).ExecuteNonQueryJustForUDisk(snCode, true, listSql.ToArray(), null);
             }
             catch (Exception ex)
             {
-                LogHelper.WriteErrToFile("SqliteControl", "Update101ToRecToUDisk", ex.Message.ToString());
+                LogHelper.WriteErrToFile("SqliteControl", "Update101ToRecToUDisk", ex.Message);
                 return false;
             }
         }
@@ -397,7 +397,7 @@ namespace PrilaTec.DAL.DB
             }
             catch (Exception ex)
             {
-                LogHelper.WriteErrToFile("SqliteControl", "AlterMDDB", ex.Message.ToString());
+                LogHelper.WriteErrToFile("SqliteControl", "AlterMDDB", ex.Message);
                 return false;
             }
         }

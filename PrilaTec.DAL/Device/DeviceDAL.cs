@@ -73,7 +73,7 @@ namespace PrilaTec.DAL.Device
                 if (parts.Length > 1) remark = parts[1];
             }
 
-            SQLiteParameter[] paramsFramework1 =
+            SQLiteParameter[] paramsUpdateFramework =
             {
                 new SQLiteParameter("@framework",framework) {DbType = System.Data.DbType.String},
                 new SQLiteParameter("@deviceId",remark) {DbType = System.Data.DbType.String},
@@ -82,13 +82,13 @@ namespace PrilaTec.DAL.Device
 
             // The arrays are matched by position with the sql array below, so the first set is for
             // the update and the second for the insert.
-            SQLiteParameter[] paramsFramework2 =
+            SQLiteParameter[] paramsInsertFramework =
             {
                 new SQLiteParameter("@framework",framework) {DbType = System.Data.DbType.String},
                 new SQLiteParameter("@updateTime",DateTime.MinValue) {DbType = System.Data.DbType.DateTime},
                 new SQLiteParameter("@remark",remark) {DbType = System.Data.DbType.String},
             };
-            ArrayList paramsList = new ArrayList { paramsFramework1, paramsFramework2 };
+            ArrayList paramsList = new ArrayList { paramsUpdateFramework, paramsInsertFramework };
 
             string[] sql = new string[] { SQL_UDISK_UPDATEFRAMEWORK, SQL_UDISK_INSERTINTOFRAMEWORK };
 

@@ -13,7 +13,7 @@ namespace PrilaTec.DAL.Setting
         /// </summary>
         public static DataTable SelectSetting()
         {
-            return managerSqliteHelper.ExecuteDataTable(SQL_SETTING_SELECT, null); ;
+            return managerSqliteHelper.ExecuteDataTable(SQL_SETTING_SELECT, null);
         }
 
         /// <summary>

@@ -204,8 +204,7 @@ namespace PrilaTec.DLLControls
             try
             {
                 StringBuilder filePathName = new StringBuilder(path);
-                var result = CALSAZA_WriteToCDROM(disk, filePathName);
-                return result;
+                return CALSAZA_WriteToCDROM(disk, filePathName);
             }
             catch (Exception ex)
             {
@@ -360,7 +359,7 @@ namespace PrilaTec.DLLControls
                 char c = CalsazaDLLMethod.GetDiskBySnCode(snCode);
                 // Example: a native value of 7680 gives 7.5 GB; rounded to two decimals through a
                 // string.
-                double size = CALSAZA_DoGetDiskCurrentResvAreaSize(c) / Math.Pow(1024, 1);
+                double size = CALSAZA_DoGetDiskCurrentResvAreaSize(c) / 1024;
                 return Convert.ToDouble(size.ToString("0.00"));
             }
             catch (Exception ex)
@@ -381,10 +380,10 @@ namespace PrilaTec.DLLControls
                 char c = CalsazaDLLMethod.GetDiskBySnCode(snCode);
                 // Occupied = area size in GB minus free bytes in GB; e.g. 7.5 GB area and
                 // 2147483648 free bytes gives 5.5.
-                double bigsize = CALSAZA_DoGetDiskCurrentResvAreaSize(c) / Math.Pow(1024, 1);
+                double bigsize = CALSAZA_DoGetDiskCurrentResvAreaSize(c) / 1024;
                 long sizex = CALSAZA_FSGetTotalFreeSize(c);
                 double freesize = Convert.ToDouble(sizex) / Math.Pow(1024, 3);
-                double GB = Convert.ToDouble(bigsize) - freesize;
+                double GB = bigsize - freesize;
                 // Rounding through ToString("0.00") and back follows the current culture's decimal
                 // separator.
                 return Convert.ToDouble(GB.ToString("0.00"));

@@ -1,7 +1,6 @@
 using PrilaTec.Models.Disk;
 using PrilaTec.Utility;
 using System;
-using System.CodeDom;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;

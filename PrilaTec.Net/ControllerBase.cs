@@ -22,7 +22,7 @@ namespace PrilaTec.Net
         /// two callbacks. When isCode is true, a server failure reports result.code instead of
         /// result.message.
         /// </summary>
-        protected async void Post<T>(string url, string method, ParamBase parm, Action<T> successAction, Action<string> errorAction, bool isCode = false)
+        protected async void Post<T>(string url, string method, ParamBase param, Action<T> successAction, Action<string> errorAction, bool isCode = false)
         {
             // The form has three fields: the method name, the whole parameter object as JSON under
             // "content", and uid as its own field.
@@ -30,8 +30,8 @@ namespace PrilaTec.Net
             nvc.Add("method", method);
             // Every public property of the parameter object is serialized into "content",
             // including properties declared on subclasses.
-            nvc.Add("content", JSONHelper.JsonSerializer(parm));
-            nvc.Add("uid", parm.uid);
+            nvc.Add("content", JSONHelper.JsonSerializer(param));
+            nvc.Add("uid", param.uid);
             ResponseResult<T> result = null;
             string resultStr = string.Empty;
             try
@@ -51,9 +51,9 @@ namespace PrilaTec.Net
                         result = JSONHelper.DeserializeObject<ResponseResult<T>>(resultStr);
                         if (result == null) throw new Exception("请求服务器数据失败.");
                     }
-                    catch (Exception m)
+                    catch (Exception ex)
                     {
-                        LogHelper.WriteErrToFile("ControllerBase", "Post", m.StackTrace);
+                        LogHelper.WriteErrToFile("ControllerBase", "Post", ex.StackTrace);
                         throw new Exception("请求服务器数据失败.");
                     }
 

@@ -194,7 +194,7 @@ namespace PrilaTec.ViewModel
             }
             // Each completed handler checks the three flags together, and only the handler that
             // sees all of them done sets this event to release the queue.
-            AutoResetEvent _autoResetEvent = new AutoResetEvent(false);
+            AutoResetEvent autoResetEvent = new AutoResetEvent(false);
             // The handlers run on different threads; each sets its flag and checks all three under
             // this lock, so only the last one runs FinishDownload.
             object finishLock = new object();
@@ -250,7 +250,7 @@ namespace PrilaTec.ViewModel
                             FinishDownload(finishCover & finishBook & finishTeach, existTeach, book, out isAllFinished);
                         }
                         if (isAllFinished)
-                            _autoResetEvent.Set();
+                            autoResetEvent.Set();
                     };
                     wc.DownloadFileAsync(new Uri(book.coverUrl), coverLocalPath);
                 }
@@ -309,7 +309,7 @@ namespace PrilaTec.ViewModel
                             FinishDownload(finishCover & finishBook & finishTeach, existTeach, book, out isAllFinished);
                         }
                         if (isAllFinished)
-                            _autoResetEvent.Set();
+                            autoResetEvent.Set();
                     };
                     wc.DownloadFileAsync(new Uri(book.bookUrl), bookLocalPath);
                 }
@@ -363,14 +363,14 @@ namespace PrilaTec.ViewModel
                             FinishDownload(finishCover & finishBook & finishTeach, existTeach, book, out isAllFinished);
                         }
                         if (isAllFinished)
-                            _autoResetEvent.Set();
+                            autoResetEvent.Set();
                     };
                     wc.DownloadFileAsync(new Uri(book.teachModelURL), teachLocalPath);
                 }
             }
-            WaitHandle.WaitAny(new WaitHandle[] { _autoResetEvent, TokenSource.Token.WaitHandle });
-            _autoResetEvent.Dispose();
-            _autoResetEvent = null;
+            WaitHandle.WaitAny(new WaitHandle[] { autoResetEvent, TokenSource.Token.WaitHandle });
+            autoResetEvent.Dispose();
+            autoResetEvent = null;
 
         }
 
@@ -394,10 +394,10 @@ namespace PrilaTec.ViewModel
                 {
                     File.Copy(coverPath, localCoverPath);
                 }
-                var bookFix = Path.Combine(CacheDir, book.bookCode);
-                var bookPath = bookFix + "_eb.zip";
-                var tempPath = bookFix + "_temp.zip";
-                var teachPath = bookFix + "_teach_eb.zip";
+                var bookPrefix = Path.Combine(CacheDir, book.bookCode);
+                var bookPath = bookPrefix + "_eb.zip";
+                var tempPath = bookPrefix + "_temp.zip";
+                var teachPath = bookPrefix + "_teach_eb.zip";
                 // Merges the book and teacher packages into "<code>.zip" in the cache, the name
                 // the space check and device write expect.
                 ZipHelper.CombineZip(bookPath.Replace("_eb.zip", ".zip"), tempPath, true, bookPath, teachPath, "", "Iphone1334\\");

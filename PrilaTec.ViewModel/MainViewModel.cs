@@ -59,7 +59,7 @@ namespace PrilaTec.ViewModel
                 {
                     if (onlinever > localver)
                     {
-                        ShowMessageConfirm(string.Format("有新版本，是否更新？"), (bool isOk) => {
+                        ShowMessageConfirm("有新版本，是否更新？", (bool isOk) => {
                             if (isOk)
                             {
                                 string cmd = AppDomain.CurrentDomain.BaseDirectory + "PrilaTec.Update.exe";

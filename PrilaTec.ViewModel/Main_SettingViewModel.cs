@@ -40,7 +40,7 @@ namespace PrilaTec.ViewModel
             _downloadThreadCount = 5;
             DownloadCountList = new List<int>() { 1, 2, 3, 4, 5 };
             RegisterListen();
-            Inited();
+            InitSetting();
         }
 
         public bool IsShow
@@ -166,7 +166,7 @@ namespace PrilaTec.ViewModel
                                 IOHelper.ClearDirectory(bookdir);
                                 SendMsg<bool>(true, MessengeTokens.ChangeLocalBookCount);
                             }
-                            UpdateCacheSizeAsync();
+                            UpdateCacheDiskSize();
                             ShowMessageTip("清空缓存完成", null, "信息提示");
                         }
                         );
@@ -306,7 +306,7 @@ namespace PrilaTec.ViewModel
         /// <summary>
         /// 响应变化初始化界面设置
         /// </summary>
-        private async void Inited()
+        private async void InitSetting()
         {
             await Task.Factory.StartNew(() =>
                 {
@@ -316,14 +316,14 @@ namespace PrilaTec.ViewModel
                     if (count > 5 || count < 1)
                         count = 5;
                     DownloadThreadCount = count;
-                    UpdateCacheSizeAsync();
+                    UpdateCacheDiskSize();
                 });
         }
 
         /// <summary>
         /// 更新缓存占用空间
         /// </summary>
-        private void UpdateCacheSizeAsync()
+        private void UpdateCacheDiskSize()
         {
             string cachedir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Book");
             double disksize = IOHelper.GetDiskFreeSize(cachedir);

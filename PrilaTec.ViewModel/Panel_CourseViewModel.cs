@@ -25,11 +25,8 @@ namespace PrilaTec.ViewModel
             Classes = new ObservableCollection<ResponseQueryClassList>();
             ImportCurrentBooksCmd = new ActionCommand(ImportCurrentBooks);
 
-            DateTime now = System.DateTime.Now;
-            now = now.AddMonths(-3);
-            StartTime = now.ToShortDateString();
-            now = System.DateTime.Now;
-            EndTime = now.ToShortDateString();
+            StartTime = DateTime.Now.AddMonths(-3).ToShortDateString();
+            EndTime = DateTime.Now.ToShortDateString();
 
             PageSizeVM = new PageSizeViewModel(12, 0, 1, (index) => { QuerySchedule(index); }, 2);
             ImportVM = new Course_ImportViewModel(this);
@@ -57,8 +54,8 @@ namespace PrilaTec.ViewModel
                     HasPermission = false;
                 });
 
-                ParamQueryClassList pms1 = new ParamQueryClassList(PhoneNumber);
-                CourseController.Instence.QueryClassList(pms1, QueryClassListSuccess, null);
+                ParamQueryClassList pmsClassList = new ParamQueryClassList(PhoneNumber);
+                CourseController.Instence.QueryClassList(pmsClassList, QueryClassListSuccess, null);
             }
         }
 

@@ -7,7 +7,6 @@ using PrilaTec.Net;
 using PrilaTec.Base;
 using PrilaTec.Utility;
 
-using System.Security.Policy;
 using PrilaTec.Net.Response;
 
 

@@ -21,7 +21,7 @@ namespace PrilaTec.ViewModel.Message
                 this._title = value;
                 // Raised on every set, even when the value is unchanged, so a binding refreshes
                 // each time.
-                base.RaisePropertyChanged<string>(() => this.Title);
+                RaisePropertyChanged(() => this.Title);
             }
         }
 
@@ -36,7 +36,7 @@ namespace PrilaTec.ViewModel.Message
             set
             {
                 this._content = value;
-                base.RaisePropertyChanged<string>(() => this.Content);
+                RaisePropertyChanged(() => this.Content);
             }
         }
 
@@ -51,7 +51,7 @@ namespace PrilaTec.ViewModel.Message
             set
             {
                 this._isShow = value;
-                base.RaisePropertyChanged<bool>(() => this.IsShow);
+                RaisePropertyChanged(() => this.IsShow);
             }
         }
 

@@ -23,15 +23,15 @@ namespace PrilaTec.ViewModel.Message
         /// <summary>
         /// Built once in the constructor and reused. Each Begin restarts the rotation from angle 0.
         /// </summary>
-        private Storyboard sb { get; set; }
+        private Storyboard loadingStoryboard { get; set; }
 
-        private bool _IsShowTipButton;
+        private bool _isShowTipButton;
         public bool IsShowTipButton
         {
-            get { return _IsShowTipButton; }
+            get { return _isShowTipButton; }
             set
             {
-                _IsShowTipButton = value;
+                _isShowTipButton = value;
                 RaisePropertyChanged(() => IsShowTipButton);
 
                 // The storyboard and LoadingElement belong to the thread that created them. On an
@@ -41,11 +41,11 @@ namespace PrilaTec.ViewModel.Message
                 {
                     if (value)
                     {
-                        sb.Stop();
+                        loadingStoryboard.Stop();
                     }
                     else
                     {
-                        sb.Begin();
+                        loadingStoryboard.Begin();
                     }
                     // Returning here keeps the storyboard from being driven a second time through
                     // the dispatcher.
@@ -58,11 +58,11 @@ namespace PrilaTec.ViewModel.Message
                 {
                     if (value)
                     {
-                        sb.Stop();
+                        loadingStoryboard.Stop();
                     }
                     else
                     {
-                        sb.Begin();
+                        loadingStoryboard.Begin();
                     }
                 });
 
@@ -86,21 +86,21 @@ namespace PrilaTec.ViewModel.Message
             };
 
             // One pass goes from 0 to 359 degrees in 10000 ms, about 36 degrees per second.
-            System.Windows.Media.Animation.DoubleAnimation da = new System.Windows.Media.Animation.DoubleAnimation()
+            System.Windows.Media.Animation.DoubleAnimation rotation = new System.Windows.Media.Animation.DoubleAnimation()
             {
                 From = 0,
                 To = 359,
                 Duration = new Duration(TimeSpan.FromMilliseconds(10000)),
                 AutoReverse = false
             };
-            Storyboard.SetTarget(da, LoadingElement);
+            Storyboard.SetTarget(rotation, LoadingElement);
             // This path reaches Angle through RenderTransform, so it only resolves while
             // RenderTransform stays a RotateTransform.
-            Storyboard.SetTargetProperty(da, new PropertyPath("RenderTransform.Angle"));
+            Storyboard.SetTargetProperty(rotation, new PropertyPath("RenderTransform.Angle"));
 
             // Forever repetition keeps the loader spinning until IsShowTipButton stops it.
-            sb = new Storyboard() { RepeatBehavior = System.Windows.Media.Animation.RepeatBehavior.Forever };
-            sb.Children.Add(da);
+            loadingStoryboard = new Storyboard() { RepeatBehavior = System.Windows.Media.Animation.RepeatBehavior.Forever };
+            loadingStoryboard.Children.Add(rotation);
 
             // The tip hides before the callback runs; a null callback leaves the command only
             // closing the tip.

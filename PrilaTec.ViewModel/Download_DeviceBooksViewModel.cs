@@ -29,9 +29,8 @@ namespace PrilaTec.ViewModel
             Books = new List<Download_DeviceBookViewModel>();
             CurrentBooks = new List<Download_DeviceBookViewModel>();
 
-            // Despite its name, this queue only fetches covers, apart from the import and delete
-            // work on AddQueue.
-            this.deleteQueue = new MyQueue(1);
+            // This queue only fetches covers, apart from the import and delete work on AddQueue.
+            this.coverQueue = new MyQueue(1);
             AddQueue = new MyQueue(1);
 
             RemoveDeviceBookCmd = new ActionCommand<string>(this.RemoveDeviceBook);
@@ -288,8 +287,8 @@ namespace PrilaTec.ViewModel
             // the device for it in this pass.
             if (!File.Exists(path))
             {
-                var imageParam = new ParamGetLibraryBooks(MainViewModel.UserInfo.Uid, "DOMAIN_SEARCH", localbook.bookId);
-                FindBookController.Instence.GetLibraryBooks(imageParam, (data) =>
+                var bookParam = new ParamGetLibraryBooks(MainViewModel.UserInfo.Uid, "DOMAIN_SEARCH", localbook.bookId);
+                FindBookController.Instence.GetLibraryBooks(bookParam, (data) =>
                 {
                     if (data != null && data.libraryBookInfo != null && data.libraryBookInfo.Count > 0)
                     {
@@ -332,7 +331,7 @@ namespace PrilaTec.ViewModel
             }
         }
 
-        public MyQueue deleteQueue { get; set; }
+        public MyQueue coverQueue { get; set; }
         void RemoveDeviceBook(string id)
         {
             SendMsg(id, MessengeTokens.DeleteDeviceBook);
@@ -378,7 +377,7 @@ namespace PrilaTec.ViewModel
 
         public void CopyCacheCover(object arg)
         {
-            // Called from deleteQueue with the item view model, which the constructor enqueues
+            // Called from coverQueue with the item view model, which the constructor enqueues
             // when no cover is cached locally. The cover is read from the device only if it is
             // still missing and the device check passes.
             var vm = (Download_DeviceBookViewModel)arg;
@@ -456,9 +455,9 @@ namespace PrilaTec.ViewModel
             { BookCover = localPath; }
             else
             {
-                // Placeholder shown until the cover fetch on deleteQueue completes.
+                // Placeholder shown until the cover fetch on coverQueue completes.
                 BookCover = "pack://SiteOfOrigin:,,,/Resources/bookcover.png";
-                parent.deleteQueue.Add(parent.CopyCacheCover, this);
+                parent.coverQueue.Add(parent.CopyCacheCover, this);
             }
         }
 
